@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using QFramework; 
+
+namespace QFramework.Example
+{
+	/// <summary>
+	/// Carries no fields; it exists to match the panel data pattern.
+	/// </summary>
+	public class W_StudyData : UIPanelData
+	{
+	}
+}
