@@ -1,6 +1,5 @@
 using FluffyUnderware.Curvy;
 using FluffyUnderware.Curvy.Controllers;
-using FluffyUnderware.Curvy.Utils;
 using PathologicalGames;
 using System;
 using System.Collections.Generic;

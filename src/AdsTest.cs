@@ -7,7 +7,6 @@ using QFramework.Example;
 using csj;
 using System.Linq;
 using Tianti;
-using GameAnalyticsSDK;
 using UnityEngine.Android;
 using QFramework;
 

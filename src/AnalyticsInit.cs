@@ -1,7 +1,6 @@
 using UnityEngine.UI;
 using UnityEngine;
 using QFramework;
-using GameAnalyticsSDK;
 using QFramework.Example;
 using Tianti;
 

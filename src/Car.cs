@@ -11,11 +11,11 @@ public class Car : DataInst<Car>
     public string name;
     public string sprite;
     public string engineSound;
-    public double height;
-    public double maxSpeed;
-    public double addSpeed;
-    public double brakeSpeed;
-    public double dragSpeed;
+    public float height;
+    public float maxSpeed;
+    public float addSpeed;
+    public float brakeSpeed;
+    public float dragSpeed;
     public string makings;//怎么制作
     public string coin;//价格
     /// <summary>

@@ -1,6 +1,4 @@
 using NORNETIA;
-using Ranch;
-using UGFantasy;
 using UnityEngine;
 
 public class CarEngineSound : MonoBehaviour

@@ -1,4 +1,3 @@
-using FluffyUnderware.Common;
 using FluffyUnderware.Curvy;
 using FluffyUnderware.Curvy.Controllers;
 using QFramework;

@@ -7,7 +7,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Tianti;
-using Tianti.Common;
 using UnityEngine;
 using UnityEngine.U2D;
 using UnityEngine.UI;

@@ -1,0 +1,143 @@
+// The start: plays Unity's part for PaoPaoTingTing on the stand-in engine. It builds the scene
+// "SampleScene", runs the frames and turns the commands typed on standard input into touches.
+using System;
+using System.Globalization;
+using System.Linq;
+using cn.bmob.api;
+using PathologicalGames;
+using QFramework;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+    /// <summary>The objects the game's code expects in its scene.</summary>
+    public static void BuildScene()
+    {
+        var ui = new GameObject("MainUIManager");
+        ui.AddComponent<BmobUnity>();
+        ui.AddComponent<GMOrder>();
+        var main = ui.AddComponent<MainUIManager>();
+        main._curMission = 0;
+        main.loadingObj = new GameObject("Loading");
+        main.loadingObj.SetActive(false);
+        main.mainCarCamera = new GameObject("MainCarCamera");
+        main.mainCarCamera.AddComponent<Camera>();
+        main.gameGround_Grass = new GameObject("gameGround_Grass");
+        main.gameGround_Sea = new GameObject("gameGround_Sea");
+        main.gameGround_Autumn = new GameObject("gameGround_Autumn");
+        main.gameGround_Winter = new GameObject("gameGround_Winter");
+        main.SpringMat = new Material((Shader)null) { name = "Spring" };
+        main.SummerMat = new Material((Shader)null) { name = "Summer" };
+        main.AutumnMat = new Material((Shader)null) { name = "Autumn" };
+        main.WinterMat = new Material((Shader)null) { name = "Winter" };
+
+        var sound = new GameObject("SoundManager").AddComponent<SoundManager>();
+        foreach (var field in typeof(SoundManager).GetFields().Where(f => f.FieldType == typeof(AudioClip)))
+        {
+            field.SetValue(sound, Resources.Load<AudioClip>("Sound/Scene/" + field.Name));
+        }
+        sound.button = Resources.Load<AudioClip>("Sound/Scene/button");
+        sound.danqiStartClip = Resources.Load<AudioClip>("Sound/Scene/danqiStart");
+        sound.danqiEndClip = Resources.Load<AudioClip>("Sound/Scene/danqiEnd");
+        sound.danqiClip = Resources.Load<AudioClip>("Sound/Scene/danqi");
+
+        new GameObject("AdsTest").AddComponent<AdsTest>();
+        new GameObject("UserCofig").AddComponent<UserCofig>();
+        new GameObject("AnalyticsInit").AddComponent<AnalyticsInit>();
+        // Scene objects get their fields before they wake, as Unity loads them.
+        var ai = new GameObject("AI");
+        ai.SetActive(false);
+        ai.AddComponent<SpawnPool>().poolName = "AI";
+        ai.AddComponent<AIPool>();
+        ai.SetActive(true);
+    }
+
+    /// <summary>A panel or root object name, then children; "(Clone)" may be left off.</summary>
+    public static GameObject Find(string path)
+    {
+        var names = path.Split('/');
+        Func<Transform, string, bool> named = (t, n) => t.name == n || t.name == n + "(Clone)";
+        Transform cur = UIMgr.Panels.Select(p => p.transform).Concat(Host.Roots().Select(g => g.transform))
+            .FirstOrDefault(t => t != null && named(t, names[0]));
+        for (int i = 1; i < names.Length && cur != null; i++)
+        {
+            Transform next = null;
+            for (int c = 0; c < cur.childCount && next == null; c++)
+            {
+                if (named(cur.GetChild(c), names[i])) next = cur.GetChild(c);
+            }
+            cur = next;
+        }
+        return cur != null ? cur.gameObject : null;
+    }
+
+    public static string Screen()
+    {
+        var lines = UIMgr.Panels.Where(p => p != null && p.gameObject.activeInHierarchy).Select(p =>
+            p.name + ": " + string.Join(" | ", p.GetComponentsInChildren<Text>().Select(t => t.text.Replace("\n", " ")).Where(t => t != "")));
+        var user = DataInst<UserInfo>.Inst;
+        string state = $"coins: {user.myCoin("")}  mission: {GameInst<MainUIManager>.Inst?.curMission}  state: {user.curGameState}";
+        var car = GameInst<NORNETIA.CurvyMyCarTranslate>.Inst;
+        if (car != null) state += $"  car z: {car.transform.position.z:f1} y: {car.transform.position.y:f1}";
+        return string.Join("\n", lines.Append(state)) + "\n";
+    }
+
+    /// <summary>Runs one command; the answer is what the player sees or an error line.</summary>
+    public static string Command(string line)
+    {
+        var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return "";
+        GameObject target = parts.Length > 1 ? Find(parts[1]) : null;
+        switch (parts[0])
+        {
+            case "show":
+                return Screen();
+            case "wait":
+                Host.Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                return "";
+            case "tilt":
+                Host.Tilt(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                return "";
+            case "tap":
+            case "press":
+            case "release":
+            case "type":
+                if (target == null || !target.activeInHierarchy) return $"{parts[1]}: not found or inactive\n";
+                break;
+            default:
+                return $"unknown command: {parts[0]}\n";
+        }
+        if (parts[0] == "press") Host.Press(target);
+        else if (parts[0] == "release") Host.Release(target);
+        else if (parts[0] == "type") Host.Type(target.GetComponent<InputField>(), parts.Length > 2 ? parts[2] : "");
+        else
+        {
+            Vector3? at = null;
+            if (parts.Length > 2)
+            {
+                var atObj = Find(parts[2].Replace("at ", "").Trim());
+                if (atObj == null) return $"{parts[2]}: not found\n";
+                at = atObj.transform.position;
+            }
+            var button = target.GetComponent<Button>();
+            if (button == null || !Host.Tap(button, at)) return $"{parts[1]}: cannot be tapped\n";
+        }
+        Host.Frame();
+        return "";
+    }
+
+    public static void Main()
+    {
+        Host.RegisterScene("SampleScene", BuildScene);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("SampleScene");
+        Host.Run(0.5f);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            Console.Write(Command(line));
+        }
+        Host.Run(0.5f);
+        Console.Write(Screen());
+    }
+}
