@@ -21,10 +21,16 @@ public abstract class GameTest
             type.BaseType.GetField("_inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
         typeof(MainUIManager).GetField("_mCar", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        W_CarShopData.isLottery = W_CarShopData.isLotteryInit = false;
-        W_CarShopData.lotteryCount = 0;
+        var shopData = typeof(W_CarShop).Assembly.GetType("QFramework.Example.W_CarShopData");
+        shopData.GetField("isLottery").SetValue(null, false);
+        shopData.GetField("isLotteryInit").SetValue(null, false);
+        shopData.GetField("lotteryCount").SetValue(null, 0);
         UserInfo.carsNames.Clear();
         UserInfo.trainsNames.Clear();
+        foreach (var holder in typeof(csj.ChuanShanjiaData).GetFields().Where(f => f.FieldType == typeof(csj.ChuanShanjiaData.RewardAdHolder)))
+        {
+            ((csj.ChuanShanjiaData.RewardAdHolder)holder.GetValue(null)).csjAD = null;
+        }
     }
 
     /// <summary>Starts the game as a launch does; prefs set before it stand for a saved game.</summary>

@@ -7,7 +7,6 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         internal AudioClip() { }
-        public float length => 0f;
     }
 
     public class AudioSource : Behaviour
@@ -19,7 +18,6 @@ namespace UnityEngine
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public float pitch { get => m_Pitch; set => m_Pitch = Mathf.Clamp(value, -3, 3); }
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public AudioRolloffMode rolloffMode { get; set; }
@@ -31,7 +29,6 @@ namespace UnityEngine
         // What the last PlayOneShot played, for tests to read.
         public AudioClip LastOneShotClip { get; private set; }
         public float LastOneShotVolume { get; private set; }
-        public int OneShotCount { get; private set; }
 
         internal override void EngineAwake()
         {
@@ -46,7 +43,6 @@ namespace UnityEngine
         {
             LastOneShotClip = clip;
             LastOneShotVolume = volumeScale;
-            OneShotCount++;
         }
     }
 }

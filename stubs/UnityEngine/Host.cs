@@ -44,7 +44,6 @@ namespace UnityEngine
             RenderSettings.skybox = null;
             RenderSettings.fogColor = Color.gray;
             Graphics.LastBlitMaterial = null;
-            Graphics.BlitCount = 0;
             Handheld.VibrateCount = 0;
             Android.Permission.granted.Clear();
             UI.Graphic.defaultGraphicMaterial = new Material((Shader)null) { name = "Default UI Material" };
@@ -84,7 +83,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<(Object obj, double due)> pendingDestroys = new List<(Object, double)>();
+        internal static readonly List<Object> pendingDestroys = new List<Object>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string), (MethodInfo, bool)> messages = new Dictionary<(Type, string), (MethodInfo, bool)>();
 
@@ -168,7 +167,6 @@ namespace UnityEngine
                     if (!top.MoveNext()) { c.stack.Pop(); continue; }
                     if (top.Current is IEnumerator nested) { c.stack.Push(nested); continue; }
                     c.wait = top.Current;
-                    c.waitStart = Time.timeAsDouble;
                     return;
                 }
             }
@@ -187,7 +185,6 @@ namespace UnityEngine
                 bool ready = c.wait switch
                 {
                     AsyncOperation op => op.isDone,
-                    WaitForSeconds w => Time.timeAsDouble - c.waitStart >= w.seconds - 1e-6,
                     Coroutine other => other.done,
                     _ => true,
                 };
@@ -196,16 +193,14 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
         }
 
-        internal static void QueueDestroy(Object obj, float t) => pendingDestroys.Add((obj, Time.timeAsDouble + t));
-
+        // OnDestroy may destroy more; those go in the same pass.
         static void FlushDestroys()
         {
-            for (int guard = 0; guard < 100; guard++)
+            for (int guard = 0; guard < 100 && pendingDestroys.Count > 0; guard++)
             {
-                var due = pendingDestroys.Where(p => p.due <= Time.timeAsDouble + 1e-9).ToList();
-                if (due.Count == 0) break;
-                pendingDestroys.RemoveAll(p => p.due <= Time.timeAsDouble + 1e-9);
-                foreach (var p in due) DestroyNow(p.obj);
+                var due = pendingDestroys.ToList();
+                pendingDestroys.Clear();
+                foreach (var o in due) DestroyNow(o);
             }
         }
 

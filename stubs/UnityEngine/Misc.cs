@@ -11,9 +11,7 @@ namespace UnityEngine
         static double now, realtime;
         public static float timeScale { get; set; } = 1;
         public static float deltaTime { get; private set; } = Host.FrameTime;
-        public static float unscaledDeltaTime => Host.FrameTime;
         public static float time => (float)now;
-        public static double timeAsDouble => now;
         public static float realtimeSinceStartup => (float)realtime;
         public static int frameCount { get; private set; }
 
@@ -49,7 +47,6 @@ namespace UnityEngine
     public sealed class Display
     {
         public static Display main { get; } = new Display();
-        public int systemWidth => 1920;
         public int systemHeight => 1080;
     }
 
@@ -85,9 +82,7 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetString(string key, string value) => values[key] = value ?? "";
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
-        public static void Save() { }
     }
 
     public class Logger
@@ -106,23 +101,14 @@ namespace UnityEngine
             if (unityLogger.logEnabled) Console.Error.WriteLine(prefix + (message?.ToString() ?? "Null"));
         }
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => Write("Error: ", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
         public static void LogException(Exception exception)
         {
             Host.exceptions++;
             Write("Exception: ", exception);
         }
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 }
 
@@ -131,12 +117,6 @@ namespace UnityEngine.Android
     // Nothing is granted until it is requested; a request is granted at once.
     public struct Permission
     {
-        public const string Camera = "android.permission.CAMERA";
-        public const string Microphone = "android.permission.RECORD_AUDIO";
-        public const string FineLocation = "android.permission.ACCESS_FINE_LOCATION";
-        public const string CoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
-        public const string ExternalStorageRead = "android.permission.READ_EXTERNAL_STORAGE";
-        public const string ExternalStorageWrite = "android.permission.WRITE_EXTERNAL_STORAGE";
         internal static readonly HashSet<string> granted = new HashSet<string>();
 
         public static bool HasUserAuthorizedPermission(string permission) => granted.Contains(permission);

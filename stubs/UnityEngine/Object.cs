@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public virtual string name { get => objectName; set => objectName = value; }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         static bool Alive(Object o) => (object)o != null && !o.destroyed;
@@ -46,31 +45,14 @@ namespace UnityEngine
             return c;
         }
 
-        public static Object Instantiate(Object original) => ObjectCloner.Instantiate(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => ObjectCloner.Instantiate(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            ObjectCloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            ObjectCloner.Instantiate(original, null, false, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            ObjectCloner.Instantiate(original, parent, false, position, rotation);
+        public static Object Instantiate(Object original) => ObjectCloner.Instantiate(original);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation, parent);
 
-        // Takes effect at the end of the current (or next) Host.Frame, t seconds of game time later.
-        public static void Destroy(Object obj, float t = 0f) { if (obj) EngineLoop.QueueDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (obj) EngineLoop.DestroyNow(obj); }
+        // Takes effect at the end of the current (or next) Host.Frame.
+        public static void Destroy(Object obj) { if (obj) EngineLoop.pendingDestroys.Add(obj); }
 
         public static Object FindObjectOfType(Type type) => EngineLoop.LiveComponents(type).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object[] FindObjectsOfType(Type type) => EngineLoop.LiveComponents(type).ToArray();
-        public static T[] FindObjectsOfType<T>() where T : Object => EngineLoop.LiveComponents(typeof(T)).Cast<T>().ToArray();
     }
 
     public sealed class GameObject : Object
@@ -82,10 +64,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool asset)
         {
             this.name = name;
@@ -99,8 +77,6 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string t) => tag == t;
         public bool activeSelf => activeField;
         public bool activeInHierarchy => activeField && (transform.parentT == null || transform.parentT.gameObject.activeInHierarchy);
         internal bool live => !asset && !destroyed && activeInHierarchy;
@@ -133,9 +109,6 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => components.Where(typeof(T).IsInstanceOfType).Cast<T>().ToArray();
-        public Component[] GetComponents(Type type) => components.Where(type.IsInstanceOfType).ToArray();
-        public T GetComponentInChildren<T>(bool includeInactive = false) =>
-            GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             Tree().Where(g => includeInactive || g.activeInHierarchy)
                 .SelectMany(g => g.components.Where(typeof(T).IsInstanceOfType)).Cast<T>().ToArray();
@@ -177,13 +150,10 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
-        public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string t) => go.CompareTag(t);
 
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 
@@ -194,7 +164,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isActiveAndEnabled => enabled && go != null && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -218,15 +187,6 @@ namespace UnityEngine
             if (!c.done) EngineLoop.coroutines.Add(c);
             return c;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in EngineLoop.coroutines.Where(c => c.owner == this && c.stack.LastOrDefault() == routine)) c.done = true;
-        }
-        public void StopAllCoroutines()
-        {
-            foreach (var c in EngineLoop.coroutines.Where(c => ReferenceEquals(c.owner, this))) c.done = true;
-        }
     }
 
     public class YieldInstruction { }
@@ -236,22 +196,14 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
-        internal double waitStart;
         internal int lastFrame;
         internal bool done;
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
     public class AsyncOperation : YieldInstruction
     {
         internal int readyFrame;
         public bool isDone => Time.frameCount >= readyFrame;
-        public float progress => isDone ? 1f : 0f;
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -42,8 +42,6 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
-        public float mass { get; set; } = 1;
     }
 
     public class Collision
@@ -51,38 +49,21 @@ namespace UnityEngine
         public Collision(Collider other) { collider = other; }
         public Collider collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
-    }
-
-    public struct RaycastHit
-    {
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
-        public Collider collider { get; set; }
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
         internal static HashSet<(int, int)> touching = new HashSet<(int, int)>();
 
         static List<BoxCollider> Boxes() =>
             EngineLoop.LiveComponents(typeof(BoxCollider)).Cast<BoxCollider>().Where(b => b.enabled).ToList();
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(origin, direction, out _, maxDistance, layerMask);
-
         // A ray that starts inside a box does not hit it, as in Unity.
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            hitInfo = default;
             Vector3 d = direction.normalized;
             if (d == Vector3.zero) return false;
-            float best = float.MaxValue;
             foreach (var box in Boxes())
             {
                 if ((layerMask & (1 << box.gameObject.layer)) == 0) continue;
@@ -96,11 +77,9 @@ namespace UnityEngine
                     tNear = Mathf.Max(tNear, Mathf.Min(t1, t2));
                     tFar = Mathf.Min(tFar, Mathf.Max(t1, t2));
                 }
-                if (miss || tNear > tFar || tNear < 0 || tNear > maxDistance || tNear >= best) continue;
-                best = tNear;
-                hitInfo = new RaycastHit { point = origin + d * tNear, distance = tNear, collider = box };
+                if (!miss && tNear <= tFar && tNear >= 0 && tNear <= maxDistance) return true;
             }
-            return best != float.MaxValue;
+            return false;
         }
 
         // Pairs that begin to overlap: OnTriggerEnter when either box is a trigger, otherwise

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using UnityEngine.Events;
 using UnityEngine.U2D;
@@ -16,10 +15,8 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => Encoding.UTF8.GetBytes(text);
         public override string ToString() => text;
     }
 
@@ -230,7 +227,7 @@ namespace UnityEngine
     // Object.Instantiate.
     internal static class ObjectCloner
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Instantiate(Object original)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -264,8 +261,6 @@ namespace UnityEngine
                 active = src.activeField;
             }
             copy.name = src.name + "(Clone)";
-            if (parent != null) copy.transform.SetParent(parent, worldStays);
-            if (pos.HasValue) { copy.transform.position = pos.Value; copy.transform.rotation = rot.Value; }
             copy.activeField = active;
             if (copy.live) EngineLoop.AwakeTree(copy);
             return original is Component comp ? map[comp] : copy;
@@ -289,7 +284,6 @@ namespace UnityEngine
             g.activeField = parent != null && s.activeField;
             if (s.transform is RectTransform srt) g.AddComponent<RectTransform>().sizeDelta = srt.sizeDelta;
             g.layer = s.layer;
-            g.tag = s.tag;
             if (parent != null)
             {
                 g.transform.SetParent(parent, false);
@@ -301,7 +295,6 @@ namespace UnityEngine
                 g.transform.lp = s.transform.position;
                 g.transform.lr = s.transform.rotation;
             }
-            g.transform.localScale = s.transform.localScale;
             map[s] = g;
             map[s.transform] = g.transform;
             foreach (var c in s.components.Skip(1))

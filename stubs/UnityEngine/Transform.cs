@@ -1,5 +1,5 @@
 // Stand-in for Unity's Transform and RectTransform: a hierarchy of local positions and rotations, no
-// scale (localScale is kept but not applied). A RectTransform's position is in screen pixels.
+// scale. A RectTransform's position is in screen pixels.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Quaternion localRotation { get => lr; set => lr = value; }
-        public Vector3 localScale { get; set; } = Vector3.one;
         public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 
         public Vector3 position
@@ -34,7 +33,7 @@ namespace UnityEngine
 
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 forward => rotation * Vector3.forward;
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
         public Transform root => parentT == null ? this : parentT.root;
@@ -60,14 +59,6 @@ namespace UnityEngine
             return false;
         }
         public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-        public void SetSiblingIndex(int index)
-        {
-            if (parentT == null) return;
-            parentT.children.Remove(this);
-            parentT.children.Insert(Mathf.Clamp(index, 0, parentT.children.Count), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         // Child by name, or a "a/b" path of child names.
         public Transform Find(string path)
@@ -83,19 +74,11 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
             position += relativeTo == Space.Self ? rotation * translation : translation;
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             if (relativeTo == Space.Self) lr = lr * Quaternion.Euler(eulers);
             else rotation = Quaternion.Euler(eulers) * rotation;
         }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) lr = lr * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -105,23 +88,13 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * p;
         public Vector3 InverseTransformPoint(Vector3 p) => Quaternion.Inverse(rotation) * (p - position);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, Vector3.one);
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get
-            {
-                Quaternion inv = Quaternion.Inverse(rotation);
-                return Matrix4x4.TRS(inv * -position, inv, Vector3.one);
-            }
-        }
 
         // Turns this object's Transform into a RectTransform (AddComponent<RectTransform>()).
         internal RectTransform MakeRect()
         {
             if (this is RectTransform rt) return rt;
-            rt = new RectTransform { go = go, lp = lp, lr = lr, localScale = localScale, parentT = parentT, awakened = awakened };
+            rt = new RectTransform { go = go, lp = lp, lr = lr, parentT = parentT, awakened = awakened };
             if (parentT != null) parentT.children[parentT.children.IndexOf(this)] = rt;
             rt.children.AddRange(children);
             foreach (var c in children) c.parentT = rt;
@@ -143,15 +116,5 @@ namespace UnityEngine
         }
         // The pivot is always the centre.
         public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
-
-        // Bottom-left, top-left, top-right, bottom-right, in world (screen) coordinates.
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
     }
 }

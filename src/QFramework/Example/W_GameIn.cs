@@ -71,8 +71,10 @@ namespace QFramework.Example
 		/// </summary>
 		public void CameraType(bool change, bool broke)
 		{
+			// The car's models and cameras are made in its Start, so right after it is created there
+			// is no view to show yet.
 			CurvyMyCarTranslate car = GameInst<CurvyMyCarTranslate>.Inst;
-			if (car == null)
+			if (car == null || car.firstScreen == null)
 			{
 				return;
 			}
