@@ -53,7 +53,10 @@ public static class Program
         ai.SetActive(true);
     }
 
-    /// <summary>A panel or root object name, then children; "(Clone)" may be left off.</summary>
+    /// <summary>
+    /// A panel or root object name, then children; "(Clone)" may be left off, and a number names
+    /// the child at that index (the shop's car items all share one name).
+    /// </summary>
     public static GameObject Find(string path)
     {
         var names = path.Split('/');
@@ -67,6 +70,7 @@ public static class Program
             {
                 if (named(cur.GetChild(c), names[i])) next = cur.GetChild(c);
             }
+            if (next == null && int.TryParse(names[i], out int index) && index < cur.childCount) next = cur.GetChild(index);
             cur = next;
         }
         return cur != null ? cur.gameObject : null;

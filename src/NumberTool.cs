@@ -176,8 +176,8 @@ public static class NumberTool
         return string.Format(_num, _values);
     }
     /// <summary>
-    /// Returns true when the player's coins are at least the price; equal amounts fall out of the
-    /// loop. Both strings must be without leading zeros, because length is compared first.
+    /// Returns true when the player's coins are at least the price, equal amounts included. Both
+    /// strings must be without leading zeros, because length is compared first.
     /// </summary>
     public static bool IsCanBuy(string num)
     {
@@ -203,6 +203,7 @@ public static class NumberTool
                     return false;
                 }
             }
+            return true;
         }
         return false;
     }

@@ -20,6 +20,14 @@ public abstract class GameTest
         {
             type.BaseType.GetField("_inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
+        // Singletons kept in statics by the scripts themselves (SoundManager, CarEngineSound, ...).
+        foreach (var type in typeof(UserInfo).Assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsGenericType))
+        {
+            foreach (var self in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly).Where(f => f.FieldType == type))
+            {
+                self.SetValue(null, null);
+            }
+        }
         typeof(MainUIManager).GetField("_mCar", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         var shopData = typeof(W_CarShop).Assembly.GetType("QFramework.Example.W_CarShopData");
         shopData.GetField("isLottery").SetValue(null, false);

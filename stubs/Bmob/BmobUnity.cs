@@ -34,15 +34,21 @@ namespace cn.bmob.api
             return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         }
 
-        // The request is sent now; the server's work and the reply happen on the next frame.
-        private void Reply(Action answer)
+        // The request is sent now; the server's work and the reply happen on the next frame, or the
+        // request fails when the phone has no network by then.
+        private void Reply(Action answer, Action<BmobException> fail)
         {
-            StartCoroutine(NextFrame(answer));
+            StartCoroutine(NextFrame(answer, fail));
         }
 
-        private IEnumerator NextFrame(Action answer)
+        private IEnumerator NextFrame(Action answer, Action<BmobException> fail)
         {
             yield return null;
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                fail(new BmobException("network unreachable"));
+                yield break;
+            }
             answer();
         }
 
@@ -71,7 +77,7 @@ namespace cn.bmob.api
                     resp.results.Add(obj);
                 }
                 callback(resp, null);
-            });
+            }, e => callback(null, e));
         }
 
         public void Create<T>(string table, T obj, BmobCallback<CreateCallbackData> callback) where T : BmobTable
@@ -93,7 +99,7 @@ namespace cn.bmob.api
                 row["createdAt"] = row["updatedAt"] = Now();
                 rows.Add(row);
                 callback(new CreateCallbackData { objectId = id, createdAt = (string)row["createdAt"] }, null);
-            });
+            }, e => callback(null, e));
         }
 
         // Merges the columns the object writes that are not null into the stored row.
@@ -121,7 +127,7 @@ namespace cn.bmob.api
                 }
                 row["updatedAt"] = Now();
                 callback(new UpdateCallbackData { updatedAt = (string)row["updatedAt"] }, null);
-            });
+            }, e => callback(null, e));
         }
     }
 }

@@ -35,7 +35,7 @@ namespace UnityEngine
             if (playOnAwake && clip != null) Play();
         }
 
-        public void Play() { isPlaying = true; paused = false; }
+        public void Play() { isPlaying = clip != null; paused = false; }
         public void Stop() { isPlaying = false; paused = false; }
         public void Pause() { if (isPlaying) { isPlaying = false; paused = true; } }
         public void UnPause() { if (paused) { isPlaying = true; paused = false; } }

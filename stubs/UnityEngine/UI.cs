@@ -127,6 +127,7 @@ namespace UnityEngine.UI
         public class OnChangeEvent : UnityEvent<string> { }
 
         string m_Text = "";
+        public Text textComponent;
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 
@@ -138,6 +139,7 @@ namespace UnityEngine.UI
                 value ??= "";
                 if (value == m_Text) return;
                 m_Text = value;
+                if (textComponent != null) textComponent.text = value;
                 onValueChanged.Invoke(value);
             }
         }

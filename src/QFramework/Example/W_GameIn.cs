@@ -57,6 +57,14 @@ namespace QFramework.Example
 			}
 		}
 
+		/// <summary>
+		/// A hidden pedal gets no release, so the pedals let go when the race ends.
+		/// </summary>
+		protected override void OnHide()
+		{
+			isAccel = isBrake = false;
+		}
+
 		private void Update()
 		{
 			if (GameInst<CurvyMyCarTranslate>.Inst != null)

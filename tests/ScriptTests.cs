@@ -1,0 +1,293 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using FluffyUnderware.Curvy;
+using Photon.Pun.Demo.SlotRacer.Utils;
+using QFramework.Example;
+using UnityEngine;
+using UnityEngine.UI;
+using static SoundManager;
+using Xunit;
+
+public class ScriptTests : GameTest
+{
+    // A scene object as Unity loads it: its fields are set before it wakes.
+    static T Wake<T>(string name, Action<T> set = null, Vector3 at = default) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.position = at;
+        var c = go.AddComponent<T>();
+        set?.Invoke(c);
+        go.SetActive(true);
+        return c;
+    }
+
+    static void Box(int layer, float z, Vector3 size, bool trigger) =>
+        Wake<BoxCollider>("Box", b => { b.gameObject.layer = layer; b.size = size; b.isTrigger = trigger; }, new Vector3(500, 0, z));
+
+    static string Logged(Action action)
+    {
+        var old = Console.Error;
+        var log = new StringWriter();
+        Console.SetError(log);
+        try { action(); } finally { Console.SetError(old); }
+        return log.ToString();
+    }
+
+    void LaunchSaved()
+    {
+        PlayerPrefs.SetString("BMOBOBJECTID", "x");
+        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
+        Launch();
+        Do("tap W_CarShop/StartButton", "wait 2");
+    }
+
+    [Fact]
+    public void CoinOrdersShowInTheShopAndDecideWhatCanBeBought()
+    {
+        Launch();
+        GameInst<GMOrder>.Inst.GetMoney();
+        Assert.Equal("1000.000亿", Panel<W_CarShop>().CoinCountText.text);
+        DataInst<UserInfo>.Inst.myCoin("-1");
+        Assert.Equal("999.999亿", Panel<W_CarShop>().CoinCountText.text);
+        Assert.Equal(new[] { true, true, false }, new[] { "99999999998", "99999999999", "100000000000" }.Select(NumberTool.IsCanBuy));
+        GameInst<GMOrder>.Inst.GetAllCar();
+        Assert.All(Enumerable.Range(0, 21), i => Assert.Equal(1, PlayerPrefs.GetInt(UserInfo.CARCOUNT + i)));
+        Assert.Equal(0, Host.ExceptionCount);
+    }
+
+    [Fact]
+    public void SubtractionFloorsAtZeroStarMultipliesAndUnitsChangeAtDigitCounts()
+    {
+        // num1 num2 result; num2's sign overrides the type argument 2.
+        foreach (var sum in new[] { "999 1 1000", "012 345 357", "1000 -1 999", "100 -99 1", "12 -345 0", "345 -346 0",
+            "345 -345 0", "500 *3 1500", "500 *0 0", "50 *1 50" }.Select(x => x.Split(' ')))
+            Assert.Equal(sum[2], NumberTool.AddOrReduceStrings(sum[0], sum[1], 2));
+        Assert.Equal(new[] { "999", "1.234千", "1.234万", "1234.567万", "1.234亿", "1234.567亿", "1.234兆" },
+            new[] { "999", "1234", "12345", "12345678", "123456789", "123456789012", "1234567890123" }.Select(n => n.NumFormat()));
+    }
+
+    [Fact]
+    public void SoundManagerPlaysEveryClipAtTheSavedVolumes()
+    {
+        PlayerPrefs.SetFloat(UserInfo.SOUND, 0.4f);
+        PlayerPrefs.SetFloat(UserInfo.MUSIC, 0.8f);
+        // The scene's clips, e.g. danqiStartClip from Sound/Scene/danqiStart.
+        var sound = Wake<SoundManager>("SoundManager", s =>
+        {
+            foreach (var f in typeof(SoundManager).GetFields().Where(f => f.FieldType == typeof(AudioClip)))
+                f.SetValue(s, Resources.Load<AudioClip>("Sound/Scene/" + f.Name.Replace("Clip", "")));
+        });
+        Host.Frame();
+        var sources = sound.GetComponents<AudioSource>();
+        AudioSource fx = sources[0], music = sources[1], danqi = sources[2];
+        Assert.True(fx.volume == 0.4f && music.volume == 0.4f && danqi.volume == 0.4f);
+
+        // What each AudioClips value plays, in enum order: a scene clip, a Sound/ resource, or nothing.
+        var expected = ("button UI_SquarePanel_slide_off sfx_hit_beam_concrete shengli 6528 sfx_passby_oncoming_car_01 "
+            + "sfx_countdown_3 3 go sfx_countdown_go startSound sfx_hit_metal_sign danqiStart danqiEnd - victory defeat - - "
+            + "flyDown broke fapai fanpai haveCar xipai -").Split(' ');
+        var values = Enum.GetValues<AudioClips>();
+        for (int i = 0; i < values.Length; i++)
+        {
+            sound.PlaySound(values[i], 0.5f);
+            Assert.Equal(expected[i], fx.LastOneShotClip?.name.Replace("(Clone)", "") ?? "-");
+            Assert.Equal(0.2f, fx.LastOneShotVolume, 4);
+            if (values[i] != AudioClips.danqiStart) continue;
+            Assert.True(danqi.isPlaying && danqi.loop && danqi.clip == sound.danqiClip);
+            sound.DanqiAudioPause();
+            Assert.False(danqi.isPlaying);
+            sound.DanqiAudioPlay();
+            Assert.True(danqi.isPlaying);
+        }
+        Assert.False(danqi.isPlaying); // danqiEnd stopped the loop
+
+        // The music shares the last effect's clip unless it is the train warning.
+        sound.PlaySound(AudioClips.victory);
+        sound.PlayGroundMusic(GroundAudioClips.win);
+        Assert.Equal("victory(Clone)", music.clip.name);
+        sound.PlayGroundMusic(GroundAudioClips.trainTip);
+        Assert.True(music.isPlaying && music.clip == sound.trainTip);
+
+        sound.PlayTimeSound();
+        Assert.True(fx.isPlaying && fx.loop && fx.clip == sound.daojishi);
+        sound.StopTimeSound();
+        Assert.Null(fx.clip);
+
+        PlayerPrefs.SetFloat(UserInfo.SOUND, 0f);
+        PlayerPrefs.SetFloat(UserInfo.MUSIC, 0.5f);
+        sound.PlayTimeSound();
+        sound.Volume();
+        Assert.True(fx.volume == 0 && danqi.volume == 0 && music.volume == 0.25f && !fx.isPlaying);
+        Assert.Equal(0, Host.ExceptionCount);
+    }
+
+    [Fact]
+    public void RenderHelpersSetWhatTheCameraDraws()
+    {
+        Launch();
+        var city = Wake<MyMerge>("City", m =>
+        {
+            foreach (var (x, mat) in new[] { (0, "Road"), (10, "Road"), (5, "Grass") })
+            {
+                var piece = Wake<MeshRenderer>("piece", r => r.sharedMaterial = new Material(null) { name = mat }, new Vector3(x, 0, 0));
+                piece.gameObject.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.up } };
+                piece.transform.SetParent(m.transform);
+            }
+        });
+        Host.Frame();
+        var combine = city.transform.Find("Combine");
+        Assert.Equal(1, city.transform.childCount);
+        Assert.Equal(new[] { "Road", "Grass" }, Enumerable.Range(0, 2).Select(i => combine.GetChild(i).name));
+        Assert.Equal(new[] { Vector3.zero, Vector3.up, new Vector3(10, 0, 0), new Vector3(10, 1, 0) },
+            combine.Find("Road").GetComponent<MeshFilter>().mesh.vertices);
+
+        var render = typeof(MotionBlurTest).GetMethod("OnRenderImage", BindingFlags.NonPublic | BindingFlags.Instance);
+        var blur = Wake<MotionBlurTest>("Camera", b => { b.shader = new Shader(); b.aaa = 2; });
+        var plain = Wake<MotionBlurTest>("Camera2");
+        Host.Frame();
+        render.Invoke(blur, new object[] { new RenderTexture(), new RenderTexture() });
+        var blit = Graphics.LastBlitMaterial;
+        Assert.True(blit.GetFloat("_aaa") == 2 && blit.GetFloat("_distance") == 0.02f);
+        render.Invoke(plain, new object[] { new RenderTexture(), null });
+        Assert.Null(Graphics.LastBlitMaterial);
+
+        var making = Wake<Image>("Making", i => { i.material = new Material(null); i.gameObject.AddComponent<MakingAni>(); });
+        Host.Run(2.5f); // from 1 down to -1 in 2 s, then from 1 again
+        Assert.InRange(making.material.GetTextureOffset("_MakingMaskTex").x, 0.4f, 0.6f);
+
+        var fps = Wake<Text>("Fps", t => t.gameObject.AddComponent<Fps>().text = t);
+        Host.Run(1.2f);
+        Assert.Equal("FPS:30.00", fps.text);
+
+        var main = GameInst<MainUIManager>.Inst;
+        var skies = new[] { main.SpringMat, main.SummerMat, main.AutumnMat, main.WinterMat };
+        var fogs = new[] { new Color(.5f, .6f, .7f), new Color(.5f, 1, 1), new Color(.6f, .3f, .2f), new Color(.65f, .69f, .7f) };
+        for (int s = 0; s < 4; s++)
+        {
+            Wake<Mission>("Mission", m => m.curSeason = (Mission.Seasons)s);
+            Host.Frame();
+            Assert.Same(skies[s], RenderSettings.skybox);
+            Assert.Equal(fogs[s], RenderSettings.fogColor);
+        }
+
+        var mask = Wake<Image>("Mask", i => { i.material = new Material(null); i.gameObject.AddComponent<MaskTest>(); });
+        Host.Frame();
+        var start = Panel<W_CarShop>().StartButton.GetComponent<RectTransform>().anchoredPosition;
+        Assert.Equal(new Vector4(start.x - 960, start.y - 540, 0, 1), mask.material.GetVector("_Center"));
+        Assert.Equal(0, Host.ExceptionCount);
+    }
+
+    [Fact]
+    public void PrototypeControllerDrivesItsCarToTheGoal()
+    {
+        LaunchSaved();
+        var line = new GameObject("ProtoLine").AddComponent<CurvySpline>();
+        foreach (var d in new[] { 0, 50, 100 })
+            Wake<CurvySplineSegment>("cp", null, new Vector3(500, 0, d)).transform.SetParent(line.transform);
+        Box(11, 50, new Vector3(10, 1, 120), false);
+        Box(10, 100, new Vector3(10, 4, 2), true);
+        var car = Wake<CurvyMyCar>("ProtoCar", c => { c.spline = line; c.gameObject.AddComponent<BoxCollider>(); }, new Vector3(500, 0, 0));
+        var ui = Wake<MatchUIManager>("UI", m => { m.restartButton = new GameObject("Restart"); m.boxContraller = car; });
+        Host.Frame();
+        var translate = GameInst<NORNETIA.CurvyMyCarTranslate>.Inst;
+        Assert.True(!ui.restartButton.activeSelf && !translate.firstScreen.activeSelf && translate.thirdScreen.activeSelf);
+        ui.ClickCamera();
+        Assert.True(translate.firstScreen.activeSelf && !translate.thirdScreen.activeSelf);
+
+        ui.EnterYoumen();
+        Host.Run(1);
+        float speed = car.curSpeed, z;
+        Assert.True(speed > 0.9f && car.transform.position.z > 10 && car.isGround);
+        ui.EnterYoumenUp();
+        Host.Run(1);
+        Assert.True(car.curSpeed < speed && car.curSpeed > 0);
+        ui.EnterShache();
+        Host.Run(1);
+        Assert.Equal(0f, car.curSpeed);
+        z = car.transform.position.z;
+        ui.EnterShacheUp();
+        Host.Frame();
+        Assert.Equal(z, car.transform.position.z);
+
+        ui.EnterYoumen();
+        Host.Run(3);
+        var next = MainUIManager.missionObj;
+        Assert.Equal("2(Clone)", next.name);
+        Assert.Same(next.transform.Find("Car_line").GetComponent<CurvySpline>(), car.spline);
+        Assert.True(car.transform.position == car.spline.Interpolate(0) && car.curSpeed == 0 && car.m_input == 0);
+        Assert.Equal(UserInfo.GameState.GameEnd, DataInst<UserInfo>.Inst.curGameState);
+        Assert.Contains("W_GameSuccess: 恭喜过关", Screen);
+
+        ui.Restart();
+        Host.Run(0.5f);
+        Assert.True(car == null && line == null);
+        Assert.NotNull(Panel<W_CarShop>());
+        Assert.Equal(0, Host.ExceptionCount);
+    }
+
+    [Fact]
+    public void GameDataTablesAndLoadersReadTheResources()
+    {
+        PlayerPrefs.SetInt(UserInfo.MISSION, 3);
+        Launch();
+        var data = DataInst<GameDataMgr>.Inst;
+        Assert.Equal(new[] { 1, 2, 3, 4, 5 }, data.LevelList.Select(l => l.id));
+        Assert.Equal("夏日海边", data.getLevelInfo(2).mapName);
+        Assert.Null(data.getLevelInfo(9));
+        var sprites = new[] { GameDataMgr.GetCarSprite("xiaolan"), GameDataMgr.GetCoinsSprite("coin"), GameDataMgr.GetButtonsSprite("ButtonDown") };
+        Assert.Equal(new[] { "xiaolan", "coin", "ButtonDown" }, sprites.Select(x => x.name));
+        Assert.Equal("500", DataInst<Car>.Inst.GetInfoByID(2).coin);
+        Assert.Null(DataInst<Car>.Inst.GetInfoByID(7));
+
+        var user = DataInst<UserInfo>.Inst;
+        user.CreateMission(); // the saved mission 3
+        Assert.Equal("3(Clone)", MainUIManager.missionObj.name);
+        Assert.Equal("car_xiaolan", user.LoadSync("xiaolan", "Car/car_{0}").name);
+
+        bool loaded = false;
+        GameInst<MainUIManager>.Inst.StartContiueLaoder(user.DoLoadAsync(() => loaded = true, "Missions/4"));
+        Assert.False(loaded);
+        Host.Run(0.2f);
+        Assert.True(loaded);
+        Assert.Equal(0, Host.ExceptionCount);
+    }
+
+    [Fact]
+    public void BezierCurvesPassThroughTheirControlPoints()
+    {
+        Vector3 a = Vector3.zero, b = new Vector3(0, 1, 0), c = new Vector3(1, 1, 0), d = new Vector3(1, 0, 0);
+        Assert.Equal(new Vector3(0.25f, 0.5f, 0), Bezier.GetPoint(a, b, d, 0.5f));
+        Assert.Equal(d, Bezier.GetPoint(a, b, d, 2f));
+        Assert.Equal(new Vector3(1, 0, 0), Bezier.GetFirstDerivative(a, b, d, 0.5f));
+        Assert.Equal(new Vector3(0.5f, 0.75f, 0), Bezier.GetPoint(a, b, c, d, 0.5f));
+        Assert.Equal(new Vector3(1.5f, 0, 0), Bezier.GetFirstDerivative(a, b, c, d, 0.5f));
+
+        var curve = Wake<BezierCurve>("Curve", k => k.points = new[] { a, b, c, d }, new Vector3(10, 0, 0));
+        Assert.Equal(new Vector3(10.5f, 0.75f, 0), curve.GetPoint(0.5f));
+        curve.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Assert.True(Vector3.Distance(new Vector3(0, 0, -1), curve.GetDirection(0.5f)) < 1e-4f);
+        curve.Reset();
+        Assert.Equal(new Vector3(4, 0, 0), curve.points[3]);
+    }
+
+    [Fact]
+    public void StudyWelcomesThePlayerAndTheRaceIsLogged()
+    {
+        PlayerPrefs.SetString(UserInfo.USERNAME, "Tom");
+        var study = Wake<Study>("Study");
+        study.SetStudyType();
+        Assert.Equal("Tom同学,欢迎来到跑跑停停世界", study.GetComponentsInChildren<Text>().Single().text);
+
+        string log = Logged(() => { LaunchSaved(); Do("press W_GameIn/AccleButton", "wait 15"); });
+        Assert.Contains("init YOUR_TIANTI_APP_KEY _4399\n", log);
+        Assert.Contains("onSubStart 1\n", log);
+        Assert.Contains("AppLogger.onPassFail True\nAppLogger.onSubEnd 1\n", log);
+
+        log = Logged(() => DataInst<UserInfo>.Inst.SetGameState(UserInfo.GameState.GameEnd));
+        Assert.Contains("AppLogger.onPassFail False\nAppLogger.onSubEnd 2\n", log);
+        Assert.Equal(0, Host.ExceptionCount);
+    }
+}
