@@ -84,6 +84,8 @@ public static class Program
         string state = $"coins: {user.myCoin("")}  mission: {GameInst<MainUIManager>.Inst?.curMission}  state: {user.curGameState}";
         var car = GameInst<NORNETIA.CurvyMyCarTranslate>.Inst;
         if (car != null) state += $"  car z: {car.transform.position.z:f1} y: {car.transform.position.y:f1}";
+        var dashboard = UnityEngine.Object.FindObjectOfType<YeJinYiBiaoSpeed>();
+        if (dashboard != null) state += "  speed: " + dashboard.GetComponent<Text>().text;
         return string.Join("\n", lines.Append(state)) + "\n";
     }
 
