@@ -3,6 +3,8 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
+using QFramework.Example;
 using cn.bmob.api;
 using PathologicalGames;
 using QFramework;
@@ -54,6 +56,36 @@ public static class Program
     }
 
     /// <summary>
+    /// What a new start of the app clears: the game's static state. PlayerPrefs and the cloud stay.
+    /// </summary>
+    public static void ClearGameState()
+    {
+        foreach (var type in typeof(UserInfo).Assembly.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(DataInst<>)))
+        {
+            type.BaseType.GetField("_inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+        // Singletons kept in statics by the scripts themselves (SoundManager, CarEngineSound, ...).
+        foreach (var type in typeof(UserInfo).Assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsGenericType))
+        {
+            foreach (var self in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly).Where(f => f.FieldType == type))
+            {
+                self.SetValue(null, null);
+            }
+        }
+        typeof(MainUIManager).GetField("_mCar", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        var shopData = typeof(W_CarShop).Assembly.GetType("QFramework.Example.W_CarShopData");
+        shopData.GetField("isLottery").SetValue(null, false);
+        shopData.GetField("isLotteryInit").SetValue(null, false);
+        shopData.GetField("lotteryCount").SetValue(null, 0);
+        UserInfo.carsNames.Clear();
+        UserInfo.trainsNames.Clear();
+        foreach (var holder in typeof(csj.ChuanShanjiaData).GetFields().Where(f => f.FieldType == typeof(csj.ChuanShanjiaData.RewardAdHolder)))
+        {
+            ((csj.ChuanShanjiaData.RewardAdHolder)holder.GetValue(null)).csjAD = null;
+        }
+    }
+
+    /// <summary>
     /// A panel or root object name, then children; "(Clone)" may be left off, and a number names
     /// the child at that index (the shop's car items all share one name).
     /// </summary>
@@ -101,6 +133,11 @@ public static class Program
                 return Screen();
             case "wait":
                 Host.Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                return "";
+            case "relaunch":
+                ClearGameState();
+                UnityEngine.SceneManagement.SceneManager.LoadScene("SampleScene");
+                Host.Run(0.5f);
                 return "";
             case "tilt":
                 Host.Tilt(float.Parse(parts[1], CultureInfo.InvariantCulture));

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using QFramework.Example;
 using UnityEngine;
 using Xunit;
 
@@ -16,29 +14,7 @@ public abstract class GameTest
     protected GameTest()
     {
         Host.Reset();
-        foreach (var type in typeof(UserInfo).Assembly.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(DataInst<>)))
-        {
-            type.BaseType.GetField("_inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
-        // Singletons kept in statics by the scripts themselves (SoundManager, CarEngineSound, ...).
-        foreach (var type in typeof(UserInfo).Assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsGenericType))
-        {
-            foreach (var self in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly).Where(f => f.FieldType == type))
-            {
-                self.SetValue(null, null);
-            }
-        }
-        typeof(MainUIManager).GetField("_mCar", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        var shopData = typeof(W_CarShop).Assembly.GetType("QFramework.Example.W_CarShopData");
-        shopData.GetField("isLottery").SetValue(null, false);
-        shopData.GetField("isLotteryInit").SetValue(null, false);
-        shopData.GetField("lotteryCount").SetValue(null, 0);
-        UserInfo.carsNames.Clear();
-        UserInfo.trainsNames.Clear();
-        foreach (var holder in typeof(csj.ChuanShanjiaData).GetFields().Where(f => f.FieldType == typeof(csj.ChuanShanjiaData.RewardAdHolder)))
-        {
-            ((csj.ChuanShanjiaData.RewardAdHolder)holder.GetValue(null)).csjAD = null;
-        }
+        Program.ClearGameState();
     }
 
     /// <summary>Starts the game as a launch does; prefs set before it stand for a saved game.</summary>
