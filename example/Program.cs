@@ -180,7 +180,7 @@ public static class Program
         {
             Console.Write(Command(line));
         }
-        Host.Run(0.5f);
+        Host.Run(1f);
         Console.Write(Screen());
     }
 }

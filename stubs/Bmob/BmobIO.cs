@@ -60,15 +60,8 @@ namespace cn.bmob.io
 
     public class BmobTable
     {
-        public string objectId { get; set; }
-        public string createdAt { get; set; }
-        public string updatedAt { get; set; }
-
         public virtual void readFields(BmobInput input)
         {
-            objectId = input.getString("objectId");
-            createdAt = input.getString("createdAt");
-            updatedAt = input.getString("updatedAt");
         }
 
         // The system columns (objectId, createdAt, updatedAt) are kept by the store, not written.

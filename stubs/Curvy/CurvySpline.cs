@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace FluffyUnderware.Curvy
 {
-    public enum CurvyClamping { Clamp, Loop, PingPong }
+    public enum CurvyClamping { Clamp }
 
     // Marks a child of a CurvySpline as a control point.
     public class CurvySplineSegment : MonoBehaviour { }
@@ -43,12 +43,12 @@ namespace FluffyUnderware.Curvy
 
         public Vector3 InterpolateByDistanceFast(float distance) => InterpolateByDistance(distance);
 
-        public float TFToDistance(float tf, CurvyClamping clamping = CurvyClamping.Clamp) => Wrap(tf, 1, clamping) * Length;
+        public float TFToDistance(float tf, CurvyClamping clamping = CurvyClamping.Clamp) => Mathf.Clamp(tf, 0, 1) * Length;
 
         public float DistanceToTF(float distance, CurvyClamping clamping = CurvyClamping.Clamp)
         {
             float len = Length;
-            return len > 0 ? Wrap(distance, len, clamping) / len : 0;
+            return len > 0 ? Mathf.Clamp(distance, 0, len) / len : 0;
         }
 
         // Looks along the segment at tf, up being world up.
@@ -83,14 +83,6 @@ namespace FluffyUnderware.Curvy
                 }
                 d -= seg;
             }
-        }
-
-        static float Wrap(float v, float max, CurvyClamping clamping)
-        {
-            if (clamping == CurvyClamping.Clamp || max <= 0) return Mathf.Clamp(v, 0, max);
-            if (clamping == CurvyClamping.Loop) return ((v % max) + max) % max;
-            float m = ((v % (2 * max)) + 2 * max) % (2 * max);
-            return m > max ? 2 * max - m : m;
         }
     }
 }

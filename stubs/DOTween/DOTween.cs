@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum RotateMode { Fast }
 
     public delegate void TweenCallback();
 
@@ -69,9 +69,8 @@ namespace DG.Tweening
         // Linear lerp of the euler angles; Fast takes each axis the short way round.
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            Vector3 from = target.eulerAngles, to = endValue;
-            if (mode == RotateMode.Fast)
-                to = from + new Vector3(Shortest(from.x, to.x), Shortest(from.y, to.y), Shortest(from.z, to.z));
+            Vector3 from = target.eulerAngles;
+            Vector3 to = from + new Vector3(Shortest(from.x, endValue.x), Shortest(from.y, endValue.y), Shortest(from.z, endValue.z));
             return DOTween.Add(target, duration, k => target.eulerAngles = from + (to - from) * k);
         }
 

@@ -17,7 +17,7 @@ namespace QFramework
             get { Prune(); return panels.ConvertAll(kv => kv.Value); }
         }
 
-        public static UIPanel OpenPanel(string path, UILevel level = UILevel.Common, IUIData data = null)
+        public static UIPanel OpenPanel(string path, UILevel level = UILevel.Common)
         {
             var panel = GetPanel(path);
             if (panel != null) { panel.Show(); return panel; }
@@ -33,7 +33,7 @@ namespace QFramework
             go.transform.SetParent(root.transform, false);
             panel = go.GetComponent<UIPanel>();
             panels.Add(new KeyValuePair<string, UIPanel>(path, panel));
-            panel.Open(data);
+            panel.Open();
             return panel;
         }
 

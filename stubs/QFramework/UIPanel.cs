@@ -31,7 +31,7 @@ namespace QFramework
         protected virtual void OnDestroy() { ClearUIComponents(); }
 
         // Bridges for UIMgr, which may not call the protected hooks itself.
-        internal void Open(IUIData data) { InitUI(data); RegisterUIEvent(); OnShow(); }
+        internal void Open() { InitUI(); RegisterUIEvent(); OnShow(); }
         internal void Show() { gameObject.SetActive(true); OnShow(); }
         internal void Hide() { gameObject.SetActive(false); OnHide(); }
         internal void Close() { OnClose(); Destroy(gameObject); }

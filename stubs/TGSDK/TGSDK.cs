@@ -16,9 +16,6 @@ namespace Together
 
         // The banner last configured by SetBannerConfig; ClosedBanners holds the placements closed since.
         public static string BannerId { get; private set; }
-        public static string BannerType { get; private set; }
-        public static float BannerX, BannerY, BannerWidth, BannerHeight;
-        public static int BannerInterval;
         public static readonly HashSet<string> ClosedBanners = new HashSet<string>();
 
         static TGSDK()
@@ -28,9 +25,7 @@ namespace Together
                 SDKInitFinishedCallback = PreloadAdSuccessCallback = null;
                 AdShowSuccessCallback = null;
                 Initialized = Preloaded = false;
-                BannerId = BannerType = null;
-                BannerX = BannerY = BannerWidth = BannerHeight = 0;
-                BannerInterval = 0;
+                BannerId = null;
                 ClosedBanners.Clear();
             };
         }
@@ -66,12 +61,6 @@ namespace Together
         public static void SetBannerConfig(string placementId, string type, float x, float y, float width, float height, int interval)
         {
             BannerId = placementId;
-            BannerType = type;
-            BannerX = x;
-            BannerY = y;
-            BannerWidth = width;
-            BannerHeight = height;
-            BannerInterval = interval;
             ClosedBanners.Remove(placementId);
         }
 

@@ -2,7 +2,7 @@
 // volume, playing...) and remembers the last one-shot; nothing is heard.
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    public enum AudioRolloffMode { Linear }
 
     public sealed class AudioClip : Object
     {

@@ -260,7 +260,7 @@ namespace UnityEngine
         {
             Input.mousePosition = go.transform.position;
             if (!go || !go.activeInHierarchy) return;
-            var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+            var data = new PointerEventData(EventSystem.current);
             foreach (var c in go.components.ToArray())
                 if (c is T h && (!(c is Behaviour b) || b.enabled)) Guard(() => call(h, data));
         }

@@ -8,10 +8,9 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static double now, realtime;
+        static double realtime;
         public static float timeScale { get; set; } = 1;
         public static float deltaTime { get; private set; } = Host.FrameTime;
-        public static float time => (float)now;
         public static float realtimeSinceStartup => (float)realtime;
         public static int frameCount { get; private set; }
 
@@ -19,12 +18,11 @@ namespace UnityEngine
         {
             frameCount++;
             deltaTime = Host.FrameTime * timeScale;
-            now += deltaTime;
             realtime = frameCount * (double)Host.FrameTime;
         }
         internal static void Reset()
         {
-            now = realtime = 0;
+            realtime = 0;
             frameCount = 0;
             timeScale = 1;
             deltaTime = Host.FrameTime;
@@ -81,27 +79,17 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => values[key] = value;
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetString(string key, string value) => values[key] = value ?? "";
-        public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteAll() => values.Clear();
     }
 
-    public class Logger
-    {
-        public bool logEnabled { get; set; } = true;
-    }
-
-    // Writes to standard error. `Debug.unityLogger.logEnabled = false` silences it; exceptions are
-    // still counted in Host.ExceptionCount.
+    // Writes to standard error; exceptions are also counted in Host.ExceptionCount.
     public static class Debug
     {
-        public static Logger unityLogger { get; } = new Logger();
-
         static void Write(string prefix, object message)
         {
-            if (unityLogger.logEnabled) Console.Error.WriteLine(prefix + (message?.ToString() ?? "Null"));
+            Console.Error.WriteLine(prefix + (message?.ToString() ?? "Null"));
         }
         public static void Log(object message) => Write("", message);
-        public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogException(Exception exception)
         {

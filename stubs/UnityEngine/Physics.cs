@@ -11,7 +11,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class BoxCollider : Collider
@@ -20,7 +19,7 @@ namespace UnityEngine
         public Vector3 size { get; set; } = Vector3.one;
 
         // The box around the eight corners of center +- size/2 moved by the transform.
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {

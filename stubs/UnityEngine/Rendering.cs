@@ -18,7 +18,7 @@ namespace UnityEngine
         Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
         Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
         internal override Object CloneAsset()
         {
             var m = (Material)base.CloneAsset();
@@ -28,7 +28,6 @@ namespace UnityEngine
             return m;
         }
 
-        public Shader shader { get; set; }
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
         public void SetVector(string name, Vector4 value) => vectors[name] = value;

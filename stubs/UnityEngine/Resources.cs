@@ -77,7 +77,6 @@ namespace UnityEngine
             LoadAll(path).Select(o => As(o, typeof(T))).Where(o => o != null).Cast<T>().ToArray();
 
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
         public static ResourceRequest LoadAsync(string path, Type type) =>
             new ResourceRequest { path = path, type = type, readyFrame = Time.frameCount + 1 };
     }

@@ -16,30 +16,25 @@ namespace UnityEngine.Events
         internal readonly List<Delegate> calls = new List<Delegate>();
         public void RemoveAllListeners() => calls.Clear();
         protected void Add(Delegate d) => calls.Add(d);
-        protected void Remove(Delegate d) => calls.RemoveAll(c => c.Equals(d));
     }
 
     // Listeners run in the order they were added; an exception stops the call and reaches the caller.
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in calls.ToArray()) a(arg0); }
     }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public class UIBehaviour : MonoBehaviour { }
-
-    public class EventSystem : UIBehaviour
+    public class EventSystem : MonoBehaviour
     {
         public static EventSystem current { get; set; }
     }
@@ -52,14 +47,12 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position { get; set; }
     }
 
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+    public enum EventTriggerType { PointerDown, PointerUp, PointerClick }
 
     // Host.Press and Host.Release call its pointer handlers, which run the matching entries.
     public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
@@ -86,7 +79,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
         // Shared by every Graphic that has no material of its own (renewed by Host.Reset).
         public static Material defaultGraphicMaterial { get; internal set; } = new Material((Shader)null) { name = "Default UI Material" };
@@ -110,7 +103,7 @@ namespace UnityEngine.UI
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 
-    public class Selectable : UIBehaviour
+    public class Selectable : MonoBehaviour
     {
         public bool interactable { get; set; } = true;
     }
@@ -118,7 +111,7 @@ namespace UnityEngine.UI
     public class Button : Selectable
     {
         public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
     }
 
     public class InputField : Selectable
@@ -128,8 +121,8 @@ namespace UnityEngine.UI
 
         string m_Text = "";
         public Text textComponent;
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public SubmitEvent onEndEdit { get; } = new SubmitEvent();
+        public OnChangeEvent onValueChanged { get; } = new OnChangeEvent();
 
         public string text
         {
@@ -145,8 +138,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ScrollRect : UIBehaviour { }
+    public class ScrollRect : MonoBehaviour { }
 
     // Lays nothing out: children stay where their prefab or the code puts them.
-    public class HorizontalLayoutGroup : UIBehaviour { }
+    public class HorizontalLayoutGroup : MonoBehaviour { }
 }
