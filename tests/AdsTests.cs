@@ -16,13 +16,10 @@ public class AdsTests : GameTest
     readonly List<string> shown = new List<string>();
 
     // A saved game past the tutorial, its scene built with the network set on UserCofig before the first frame.
-    void Load(AdsTest.ADTYPE type, bool run = true)
+    void Load(AdsTest.ADTYPE type, int mission = 1, bool run = true)
     {
-        PlayerPrefs.SetString("BMOBOBJECTID", "x");
-        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
-        Host.RegisterScene("SampleScene", () => { Program.BuildScene(); GameInst<UserCofig>.Inst.curADType = type; });
-        UnityEngine.SceneManagement.SceneManager.LoadScene("SampleScene");
-        if (run) Host.Run(0.5f);
+        SavedGame(mission);
+        Launch(type, run);
     }
 
     // Records each placement reported to the callback AdsTest gave TGSDK (every ad it shows).
@@ -85,8 +82,7 @@ public class AdsTests : GameTest
     [Fact]
     public void YomobCallsShowTheirPlacementsAndTheContinuePlacementsContinue()
     {
-        PlayerPrefs.SetInt(UserInfo.MISSION, 2);
-        Load(AdsTest.ADTYPE.YOMOB);
+        Load(AdsTest.ADTYPE.YOMOB, 2);
         Record();
         Ads.ShowInterstitial();
         Ads.WatchTripleAD(300);
@@ -150,8 +146,7 @@ public class AdsTests : GameTest
     [Fact]
     public void PangleContinueFollowsItsVideoAndEachVideoReachesItsReward()
     {
-        PlayerPrefs.SetInt(UserInfo.MISSION, 2);
-        Load(AdsTest.ADTYPE.CHUANSHANJIA);
+        Load(AdsTest.ADTYPE.CHUANSHANJIA, 2);
         Do("tap W_CarShop/lotteryWindowButton");
         ChuanShanjiaData.lotteryADChuanshanjia.csjAD.ShowRewardVideoAd();
         Assert.False(Active("W_CarShop/lottery/Lottery"));
@@ -179,8 +174,7 @@ public class AdsTests : GameTest
     [Fact]
     public void TheDefaultAnySdkYomobShowsNoAdAndItsDoubleDoesNothing()
     {
-        PlayerPrefs.SetString("BMOBOBJECTID", "x");
-        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
+        SavedGame();
         Launch();
         Assert.Equal(AdsTest.ADTYPE.ANYSDK_YOMOB, UserCofig.GetInst().curADType);
         Assert.False(TGSDK.Initialized || Permission.HasUserAuthorizedPermission("android.permission.INTERNET"));

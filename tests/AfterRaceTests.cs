@@ -1,7 +1,6 @@
 using NORNETIA;
 using QFramework.Example;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class AfterRaceTests : GameTest
@@ -15,12 +14,8 @@ public class AfterRaceTests : GameTest
     /// <summary>A saved game past the tutorial at that mission; the ad network is set before AdsTest.Start reads it.</summary>
     void Start(int mission = 1, AdsTest.ADTYPE ads = AdsTest.ADTYPE.ANYSDK_YOMOB)
     {
-        PlayerPrefs.SetString("BMOBOBJECTID", "x");
-        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
-        PlayerPrefs.SetInt(UserInfo.MISSION, mission);
-        Host.RegisterScene("SampleScene", () => { Program.BuildScene(); GameInst<UserCofig>.Inst.curADType = ads; });
-        SceneManager.LoadScene("SampleScene");
-        Host.Run(0.5f);
+        SavedGame(mission);
+        Launch(ads);
         Do("tap W_CarShop/StartButton");
     }
 
@@ -28,10 +23,7 @@ public class AfterRaceTests : GameTest
     void Drive(string delay = "0")
     {
         Do("wait 2", "wait " + delay, "press W_GameIn/AccleButton");
-        for (int i = 0; i < 900 && User.curGameState == UserInfo.GameState.Gaming; i++)
-        {
-            Host.Frame();
-        }
+        FramesUntil(() => User.curGameState != UserInfo.GameState.Gaming);
     }
 
     [Fact]
@@ -152,10 +144,7 @@ public class AfterRaceTests : GameTest
     {
         Start(3);
         Do("tap W_Continue/ContinueButton", "wait 2", "press W_GameIn/AccleButton");
-        while (Car.transform.position.z < 80)
-        {
-            Host.Frame();
-        }
+        FramesUntil(() => Car.transform.position.z >= 80);
         // Too slow to jump from the ramp at z 100 over the gap to z 116.
         Do("release W_GameIn/AccleButton", "press W_GameIn/brakeButton", "wait 0.3", "release W_GameIn/brakeButton", "wait 3");
         Assert.Equal(UserInfo.GameState.GameEnd, User.curGameState);

@@ -17,12 +17,30 @@ public abstract class GameTest
         Program.ClearGameState();
     }
 
-    /// <summary>Starts the game as a launch does; prefs set before it stand for a saved game.</summary>
-    protected void Launch()
+    /// <summary>A saved game at that mission, past the name dialog and the tutorial.</summary>
+    protected static void SavedGame(int mission = 1)
     {
-        Host.RegisterScene("SampleScene", Program.BuildScene);
+        PlayerPrefs.SetString("BMOBOBJECTID", "x");
+        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
+        PlayerPrefs.SetInt(UserInfo.MISSION, mission);
+    }
+
+    /// <summary>
+    /// Starts the game as a launch does; prefs set before it stand for a saved game. The scene's
+    /// UserCofig gets the ad network before AdsTest.Start reads it; run: false stops before the
+    /// first frame.
+    /// </summary>
+    protected void Launch(AdsTest.ADTYPE ads = AdsTest.ADTYPE.ANYSDK_YOMOB, bool run = true)
+    {
+        Host.RegisterScene("SampleScene", () => { Program.BuildScene(); GameInst<UserCofig>.Inst.curADType = ads; });
         UnityEngine.SceneManagement.SceneManager.LoadScene("SampleScene");
-        Host.Run(0.5f);
+        if (run) Host.Run(0.5f);
+    }
+
+    /// <summary>Runs frames until done, for 30 seconds of game time at the most.</summary>
+    protected static void FramesUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 900 && !done(); i++) Host.Frame();
     }
 
     /// <summary>Runs typed commands; each must be accepted.</summary>

@@ -17,8 +17,7 @@ public class GarageTests : GameTest
     /// <summary>A later launch, tutorial done, with these coins, owned counts and saved car.</summary>
     void Start(string coins, int car, params int[] counts)
     {
-        PlayerPrefs.SetString("BMOBOBJECTID", "x");
-        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
+        SavedGame();
         PlayerPrefs.SetInt("INIT", 1);
         PlayerPrefs.SetString(UserInfo.MYCOIN, coins);
         PlayerPrefs.SetInt(UserInfo.USECAR, car);

@@ -143,8 +143,7 @@ public class NameAndRankingTests : GameTest
     [Fact]
     public void TheLeaderboardListsTheFiftyBestOnceBestFirst()
     {
-        PlayerPrefs.SetString("BMOBOBJECTID", "x");
-        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
+        SavedGame();
         Launch();
         // 52 rows in a shuffled score order.
         AddRows(Enumerable.Range(0, 52).Select(i => ("P" + (i * 37 % 52), i * 37 % 52)).ToArray());
@@ -167,8 +166,7 @@ public class NameAndRankingTests : GameTest
     [Fact]
     public void ALeaderboardQueryThatFailsClosesTheShop()
     {
-        PlayerPrefs.SetString("BMOBOBJECTID", "x");
-        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
+        SavedGame();
         Launch();
         Application.internetReachability = NetworkReachability.NotReachable;
         Do("tap W_CarShop/RankingWindowButton", "wait 0.2");

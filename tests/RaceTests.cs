@@ -17,25 +17,17 @@ public class RaceTests : GameTest
     /// <summary>A saved game at that mission with the tutorial done, then Start (and Continue).</summary>
     void Race(int mission)
     {
-        PlayerPrefs.SetString("BMOBOBJECTID", "x");
-        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
-        PlayerPrefs.SetInt(UserInfo.MISSION, mission);
+        SavedGame(mission);
         Launch();
         Do("tap W_CarShop/StartButton");
         if (mission != 1) Do("tap W_Continue/ContinueButton");
         Do("wait 0.1");
     }
 
-    static void FramesUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 900 && !done(); i++) Host.Frame();
-    }
-
     [Fact]
     public void StartLoadsMissionOneAndHoldingTheAcceleratorReachesTheGoal()
     {
-        PlayerPrefs.SetString("BMOBOBJECTID", "x");
-        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
+        SavedGame();
         Launch();
         var main = GameInst<MainUIManager>.Inst;
         Assert.True(Host.Tap(Panel<W_CarShop>().StartButton));
@@ -77,9 +69,7 @@ public class RaceTests : GameTest
     {
         // Past the last scene a mission plays the saved random scene.
         PlayerPrefs.SetInt("RANDOMMISSION", 4);
-        PlayerPrefs.SetString("BMOBOBJECTID", "x");
-        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
-        PlayerPrefs.SetInt(UserInfo.MISSION, 7);
+        SavedGame(7);
         Launch();
         Do("tap W_CarShop/StartButton");
         Assert.NotNull(Panel<W_Continue>());

@@ -38,8 +38,7 @@ public class ScriptTests : GameTest
 
     void LaunchSaved()
     {
-        PlayerPrefs.SetString("BMOBOBJECTID", "x");
-        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
+        SavedGame();
         Launch();
         Do("tap W_CarShop/StartButton", "wait 2");
     }

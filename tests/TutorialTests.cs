@@ -25,7 +25,7 @@ public class TutorialTests : GameTest
     /// <summary>Waits frame by frame, as a player watching the crossing, until the moment suits.</summary>
     static void WaitUntil(Func<bool> moment)
     {
-        for (int i = 0; i < 300 && !moment(); i++) Host.Frame();
+        FramesUntil(moment);
         Assert.True(moment());
     }
 
@@ -136,9 +136,8 @@ public class TutorialTests : GameTest
     public void SavedProgressResumesTheTutorialWhereItStopped()
     {
         // Progress 3 (the tutorial done): a launch never opens it.
-        PlayerPrefs.SetString("BMOBOBJECTID", "x");
+        SavedGame();
         PlayerPrefs.SetInt("INIT", 1);
-        PlayerPrefs.SetInt(UserInfo.ISSTUDY, 3);
         PlayerPrefs.SetInt(UserInfo.CARCOUNT + 0, 2);
         PlayerPrefs.SetString(UserInfo.MYCOIN, "100");
         Launch();
