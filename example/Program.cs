@@ -13,6 +13,9 @@ using UnityEngine.UI;
 
 public static class Program
 {
+    /// <summary>The scene's ad network (UserCofig's curADType in the inspector); null keeps the code's default.</summary>
+    public static AdsTest.ADTYPE? AdType;
+
     /// <summary>The objects the game's code expects in its scene.</summary>
     public static void BuildScene()
     {
@@ -45,7 +48,8 @@ public static class Program
         sound.danqiClip = Resources.Load<AudioClip>("Sound/Scene/danqi");
 
         new GameObject("AdsTest").AddComponent<AdsTest>();
-        new GameObject("UserCofig").AddComponent<UserCofig>();
+        var config = new GameObject("UserCofig").AddComponent<UserCofig>();
+        if (AdType != null) config.curADType = AdType.Value;
         new GameObject("AnalyticsInit").AddComponent<AnalyticsInit>();
         // Scene objects get their fields before they wake, as Unity loads them.
         var ai = new GameObject("AI");
@@ -170,8 +174,19 @@ public static class Program
         return "";
     }
 
-    public static void Main()
+    /// <summary>Takes one optional argument: the name of the scene's ad network, in any case.</summary>
+    public static int Main(string[] args)
     {
+        if (args.Length > 0)
+        {
+            var name = Enum.GetNames(typeof(AdsTest.ADTYPE)).FirstOrDefault(n => n.Equals(args[0], StringComparison.OrdinalIgnoreCase));
+            if (name == null)
+            {
+                Console.Error.WriteLine($"unknown ad network {args[0]}; one of: {string.Join(", ", Enum.GetNames(typeof(AdsTest.ADTYPE)))}");
+                return 2;
+            }
+            AdType = Enum.Parse<AdsTest.ADTYPE>(name);
+        }
         Host.RegisterScene("SampleScene", BuildScene);
         UnityEngine.SceneManagement.SceneManager.LoadScene("SampleScene");
         Host.Run(0.5f);
@@ -182,5 +197,6 @@ public static class Program
         }
         Host.Run(1f);
         Console.Write(Screen());
+        return 0;
     }
 }

@@ -172,8 +172,9 @@ public class AdsTests : GameTest
     }
 
     [Fact]
-    public void TheDefaultAnySdkYomobShowsNoAdAndItsDoubleDoesNothing()
+    public void TheDefaultAnySdkYomobShowsNoAdAndOffersNoDouble()
     {
+        Assert.NotEqual(0, Program.Main(new[] { "NOSUCH" }));
         SavedGame();
         Launch();
         Assert.Equal(AdsTest.ADTYPE.ANYSDK_YOMOB, UserCofig.GetInst().curADType);
@@ -192,9 +193,7 @@ public class AdsTests : GameTest
         Assert.False(Active("W_CarShop/lottery/Lottery"));
         Assert.Equal(1, AdCount);
         Win();
-        Do("tap W_GameSuccess/DoubleButton", "wait 1");
-        Assert.Equal("100", Coins);
-        Assert.True(Active("W_GameSuccess/DoubleButton"));
+        Assert.False(Active("W_GameSuccess/DoubleButton"));
         Assert.Equal(0, Host.ExceptionCount);
     }
 }

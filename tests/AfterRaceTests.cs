@@ -12,7 +12,7 @@ public class AfterRaceTests : GameTest
     static bool Shown<T>() where T : QFramework.UIPanel => Panel<T>() != null && Panel<T>().gameObject.activeInHierarchy;
 
     /// <summary>A saved game past the tutorial at that mission; the ad network is set before AdsTest.Start reads it.</summary>
-    void Start(int mission = 1, AdsTest.ADTYPE ads = AdsTest.ADTYPE.ANYSDK_YOMOB)
+    void Start(int mission = 1, AdsTest.ADTYPE? ads = null)
     {
         SavedGame(mission);
         Launch(ads);

@@ -26,13 +26,14 @@ public abstract class GameTest
     }
 
     /// <summary>
-    /// Starts the game as a launch does; prefs set before it stand for a saved game. The scene's
-    /// UserCofig gets the ad network before AdsTest.Start reads it; run: false stops before the
-    /// first frame.
+    /// Starts the game as a launch does; prefs set before it stand for a saved game. The ad network
+    /// is the start's argument (null: none, the code's default), set on the scene's UserCofig
+    /// before AdsTest.Start reads it; run: false stops before the first frame.
     /// </summary>
-    protected void Launch(AdsTest.ADTYPE ads = AdsTest.ADTYPE.ANYSDK_YOMOB, bool run = true)
+    protected void Launch(AdsTest.ADTYPE? ads = null, bool run = true)
     {
-        Host.RegisterScene("SampleScene", () => { Program.BuildScene(); GameInst<UserCofig>.Inst.curADType = ads; });
+        Program.AdType = ads;
+        Host.RegisterScene("SampleScene", Program.BuildScene);
         UnityEngine.SceneManagement.SceneManager.LoadScene("SampleScene");
         if (run) Host.Run(0.5f);
     }

@@ -4,7 +4,8 @@ using UnityEngine.UI;
 namespace QFramework.Example
 {
 	/// <summary>
-	/// Mission reward: granted once when the panel opens, and once more after the double ad.
+	/// Mission reward: granted once when the panel opens, and once more after the double ad, offered
+	/// only when it can show.
 	/// </summary>
 	public class W_GameSuccess : UIPanel
 	{
@@ -26,6 +27,7 @@ namespace QFramework.Example
 			DataInst<UserInfo>.Inst.myCoin(REWARD);
 			MoviePrice.sprite = GameDataMgr.GetCoinsSprite("coin");
 			PriceText.text = REWARD;
+			DoubleButton.gameObject.SetActive(GameInst<AdsTest>.Inst.IsDoubleAD());
 			DoubleButton.onClick.AddListener(() =>
 			{
 				GameInst<SoundManager>.Inst.PlaySound(SoundManager.AudioClips.clickButton);
