@@ -179,10 +179,11 @@ public static class Program
     {
         if (args.Length > 0)
         {
-            var name = Enum.GetNames(typeof(AdsTest.ADTYPE)).FirstOrDefault(n => n.Equals(args[0], StringComparison.OrdinalIgnoreCase));
+            var names = Enum.GetNames<AdsTest.ADTYPE>();
+            var name = names.FirstOrDefault(n => n.Equals(args[0], StringComparison.OrdinalIgnoreCase));
             if (name == null)
             {
-                Console.Error.WriteLine($"unknown ad network {args[0]}; one of: {string.Join(", ", Enum.GetNames(typeof(AdsTest.ADTYPE)))}");
+                Console.Error.WriteLine($"unknown ad network {args[0]}; one of: {string.Join(", ", names)}");
                 return 2;
             }
             AdType = Enum.Parse<AdsTest.ADTYPE>(name);
