@@ -136,28 +136,33 @@ public static class Program
             case "show":
                 return Screen();
             case "wait":
-                Host.Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
+            case "tilt":
+                if (parts.Length < 2 || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float value)) return $"{parts[0]}: a number is needed\n";
+                if (parts[0] == "wait") Host.Run(value);
+                else Host.Tilt(value);
                 return "";
             case "relaunch":
                 ClearGameState();
                 UnityEngine.SceneManagement.SceneManager.LoadScene("SampleScene");
                 Host.Run(0.5f);
                 return "";
-            case "tilt":
-                Host.Tilt(float.Parse(parts[1], CultureInfo.InvariantCulture));
-                return "";
             case "tap":
             case "press":
             case "release":
             case "type":
-                if (target == null || !target.activeInHierarchy) return $"{parts[1]}: not found or inactive\n";
+                if (target == null || !target.activeInHierarchy) return $"{parts.ElementAtOrDefault(1) ?? parts[0]}: not found or inactive\n";
                 break;
             default:
                 return $"unknown command: {parts[0]}\n";
         }
         if (parts[0] == "press") Host.Press(target);
         else if (parts[0] == "release") Host.Release(target);
-        else if (parts[0] == "type") Host.Type(target.GetComponent<InputField>(), parts.Length > 2 ? parts[2] : "");
+        else if (parts[0] == "type")
+        {
+            var field = target.GetComponent<InputField>();
+            if (field == null) return $"{parts[1]}: cannot be typed in\n";
+            Host.Type(field, parts.Length > 2 ? parts[2] : "");
+        }
         else
         {
             Vector3? at = null;
@@ -168,6 +173,13 @@ public static class Program
                 at = atObj.transform.position;
             }
             var button = target.GetComponent<Button>();
+            // On a phone the tutorial's full-screen mask takes every touch: a tap elsewhere is the finger on the mask there.
+            var mask = Find("W_Study/mask");
+            if (mask != null && mask.activeInHierarchy)
+            {
+                at ??= target.transform.position;
+                button = mask.GetComponent<Button>();
+            }
             if (button == null || !Host.Tap(button, at)) return $"{parts[1]}: cannot be tapped\n";
         }
         Host.Frame();

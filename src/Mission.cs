@@ -30,6 +30,7 @@ public class Mission : MonoBehaviour
 	private void Start()
 	{
 		SetSeason();
+		SetGround();
 	}
 
 	private void Update()

@@ -17,6 +17,11 @@ public class LaunchTests : GameTest
         Assert.NotNull(Panel<W_CarShop>().carObj);
         Assert.NotNull(Panel<W_SetName>());
         Assert.Null(Panel<W_Study>());
+        // A mistyped command answers one error line, and the start goes on.
+        foreach (var line in new[] { "wait", "wait abc", "tilt x", "tap", "type W_SetName/OKButton foo" })
+        {
+            Assert.Matches("^[^\n]+\n$", Program.Command(line));
+        }
         Assert.Equal(0, Host.ExceptionCount);
     }
 

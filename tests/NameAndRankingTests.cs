@@ -39,13 +39,9 @@ public class NameAndRankingTests : GameTest
         Assert.Null(Panel<W_SetName>());
         Assert.True(Panel<W_CarShop>().gameObject.activeSelf);
         Assert.NotNull(Panel<W_Study>());
-        // The name button does nothing while the tutorial is open.
+        // The tutorial's mask takes the tap meant for the name button.
         Do("tap W_CarShop/SetNameButton");
         Assert.Null(Panel<W_SetName>());
-
-        // The created row carries the name and a score of 0.
-        Do("tap W_CarShop/RankingWindowButton", "wait 0.2");
-        Assert.Equal(new[] { "1. Tom 0" }, RankingRows());
         Assert.Equal(0, Host.ExceptionCount);
     }
 

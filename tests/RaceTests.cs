@@ -161,6 +161,7 @@ public class RaceTests : GameTest
     public void TheWheelTurnsWhereTheRoadBends()
     {
         Race(4);
+        Assert.Equal(new Vector3(0, -0.5f, 0), GameInst<MainUIManager>.Inst.gameGround_Winter.transform.position);
         var wheel = Car.firstScreen.transform.Find("hip/Wheel");
         float turned = 0;
         Do("press W_GameIn/AccleButton");
@@ -217,7 +218,10 @@ public class RaceTests : GameTest
     public void ATrainCrossingLightsItsWarningWhileTheTrainRuns()
     {
         Race(2);
-        Assert.Same(GameInst<MainUIManager>.Inst.SummerMat, RenderSettings.skybox);
+        var main = GameInst<MainUIManager>.Inst;
+        Assert.Same(main.SummerMat, RenderSettings.skybox);
+        // Only the mission's own ground is shown.
+        Assert.Equal(new[] { false, true, false, false }, new[] { main.gameGround_Grass, main.gameGround_Sea, main.gameGround_Autumn, main.gameGround_Winter }.Select(g => g.activeSelf));
         var tip = MainUIManager.missionObj.transform.Find("TrainBorn/TrainTip");
         // Trains are not laid out in advance.
         Assert.DoesNotContain(Traffic, ai => ai.aiBorn.isTrain);
@@ -230,11 +234,13 @@ public class RaceTests : GameTest
         Assert.InRange(train.transform.position.x, -30, -20);
         Do("wait 7.5");
         Assert.False(train.gameObject.activeSelf);
+        Assert.False(train.GetComponent<AudioSource>().isPlaying);
         Assert.Equal("RedLightOff", tip.GetComponent<Animator>().LastTrigger);
         Assert.Equal(0, sound.volume, 2);
         Do("wait 3");
         Assert.Equal("RedLightOn", tip.GetComponent<Animator>().LastTrigger);
         Assert.True(train.gameObject.activeSelf);
+        Assert.True(train.GetComponent<AudioSource>().isPlaying);
         Assert.Equal(0, Host.ExceptionCount);
     }
 

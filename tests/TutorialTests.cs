@@ -44,7 +44,7 @@ public class TutorialTests : GameTest
         Step(StudyType.StartGame, "tap W_Study/mask");
         Step(StudyType.StartGame, "tap W_Study/mask");  // outside the hole over Start: nothing
         Assert.Equal(UserInfo.GameState.GameInit, User.curGameState);
-        Step(StudyType.ChangeCamera, "tap W_Study/mask at W_CarShop/StartButton", "wait 2");
+        Step(StudyType.ChangeCamera, "tap W_CarShop/StartButton", "wait 2");  // the mask takes the tap
         Assert.Equal(1, MainUIManager.Inst.curMission);
         Assert.Equal(UserInfo.GameState.Gaming, User.curGameState);
         Step(StudyType.Accele, "tap W_Study/mask");

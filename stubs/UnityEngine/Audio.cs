@@ -30,10 +30,13 @@ namespace UnityEngine
         public AudioClip LastOneShotClip { get; private set; }
         public float LastOneShotVolume { get; private set; }
 
-        internal override void EngineAwake()
+        // As in Unity, a playOnAwake source plays each time its object becomes active, and any source stops when it goes inactive.
+        internal void ActiveChanged(bool active)
         {
-            if (playOnAwake && clip != null) Play();
+            if (!active) Stop();
+            else if (playOnAwake && clip != null) Play();
         }
+        internal override void EngineAwake() => ActiveChanged(true);
 
         public void Play() { isPlaying = clip != null; paused = false; }
         public void Stop() { isPlaying = false; paused = false; }

@@ -80,8 +80,10 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (destroyed || activeField == value) return;
+            bool was = live;
             activeField = value;
             if (value && live) EngineLoop.AwakeTree(this);
+            if (was != live) foreach (var a in GetComponentsInChildren<AudioSource>(was)) a.ActiveChanged(live);
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

@@ -62,6 +62,7 @@ namespace QFramework.Example
 		/// </summary>
 		protected override void OnHide()
 		{
+			base.OnHide();
 			isAccel = isBrake = false;
 		}
 
