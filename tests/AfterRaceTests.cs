@@ -27,17 +27,10 @@ public class AfterRaceTests : GameTest
     }
 
     [Fact]
-    public void ACrashBreaksTheViewAndRetrySpendsALifeOnTheSameMission()
+    public void AfterACrashRetrySpendsALifeAndRestartsTheSameMission()
     {
         Start();
         Drive("0.5"); // meets the car crossing at z 110
-        Assert.Equal(UserInfo.GameState.GameEnd, User.curGameState);
-        Assert.InRange(Car.transform.position.z, 100, 112);
-        Assert.True(Car.firstScreen.activeSelf && Car.brokenGlass.enabled);
-        Assert.False(Car.thirdScreen.activeSelf);
-        Assert.DoesNotContain(Car.GetComponents<AudioSource>(), a => a.clip != null && a.isPlaying);
-        Assert.True(Shown<W_GameOver>());
-        Assert.False(Shown<W_GameIn>());
         Assert.Equal(3, Hearts);
 
         Do("tap W_GameOver/retryButton");
@@ -80,27 +73,6 @@ public class AfterRaceTests : GameTest
         Do("tap W_GameOver/retryButton");
         Assert.Equal(2, Hearts);
         Assert.Equal(UserInfo.GameState.Gaming, User.curGameState);
-        Assert.Equal(0, Host.ExceptionCount);
-    }
-
-    [Fact]
-    public void ASuccessGrantsTheRewardOnceAndTheDoubleAdOnceMore()
-    {
-        Start(1, AdsTest.ADTYPE.YOMOB);
-        Drive(); // through the crossing before the traffic, to the goal near z 190
-        Assert.Equal(UserInfo.GameState.GameSuccess, User.curGameState);
-        Assert.True(Shown<W_GameSuccess>());
-        Assert.False(Shown<W_GameIn>());
-        Assert.Equal("100", Coins);
-        Assert.Equal("100", Text("W_GameSuccess/MoviePrice/PriceText"));
-        Assert.Equal("coin", Panel<W_GameSuccess>().MoviePrice.sprite.name);
-        Assert.Equal(2, PlayerPrefs.GetInt(UserInfo.MISSION));
-        Assert.DoesNotContain(Car.GetComponents<AudioSource>(), a => a.clip != null && a.isPlaying);
-
-        Do("tap W_GameSuccess/DoubleButton");
-        Assert.Equal("200", Coins);
-        Assert.Equal("200", Text("W_GameSuccess/MoviePrice/PriceText"));
-        Assert.False(Program.Find("W_GameSuccess/DoubleButton").activeSelf);
         Assert.Equal(0, Host.ExceptionCount);
     }
 

@@ -20,7 +20,7 @@ public class NameAndRankingTests : GameTest
     }
 
     static string[] RankingRows() =>
-        Panel<W_CarShop>().RankingItemParent.Cast<Transform>()
+        Enumerable.Range(0, Panel<W_CarShop>().RankingItemParent.childCount).Select(i => Panel<W_CarShop>().RankingItemParent.GetChild(i))
             .Select(r => string.Join(" ", Enumerable.Range(0, 3).Select(i => r.GetChild(i).GetComponent<Text>().text))).ToArray();
 
     string Error => Panel<W_SetName>().ErrorText.gameObject.activeSelf ? Panel<W_SetName>().ErrorText.text : "";

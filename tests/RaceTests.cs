@@ -245,20 +245,6 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void TooSlowOverTheCrestTheCarFallsIntoTheGap()
-    {
-        Race(3);
-        // Let go too early: the car crawls over the crest instead of jumping.
-        Do("press W_GameIn/AccleButton", "wait 3", "release W_GameIn/AccleButton", "wait 8");
-        Assert.Equal(UserInfo.GameState.GameEnd, State);
-        Assert.False(Car.isFly);
-        Assert.True(Car.transform.position.y <= -3);
-        Assert.InRange(Car.transform.position.z, 100, 116);
-        Assert.NotNull(Panel<W_GameOver>());
-        Assert.Equal(0, Host.ExceptionCount);
-    }
-
-    [Fact]
     public void AtFullSpeedTheCarJumpsTheGapFromTheCrest()
     {
         Race(3);

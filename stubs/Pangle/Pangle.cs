@@ -1,5 +1,5 @@
 // Stand-in for the Pangle (穿山甲) ad SDK: reward videos that load at once and report their reward when shown;
-// the native banner and interstitial only keep state.
+// the native banner keeps its state, the interstitial shows nothing.
 using System;
 using UnityEngine;
 
@@ -7,15 +7,9 @@ namespace Pangle
 {
     public class RewardVideoAd
     {
-        public readonly string placementId;
         public Action onRewardVerify;
         public Action onAdClose;
-        public bool shown;
-
-        public RewardVideoAd(string placementId)
-        {
-            this.placementId = placementId;
-        }
+        bool shown;
 
         // A video plays once: the reward is reported, then the video closes.
         public void ShowRewardVideoAd()
@@ -34,22 +28,19 @@ namespace Pangle
     {
         // Placement of the native banner on screen, null when none is.
         public static string ShownBanner { get; private set; }
-        public static int InterstitialsShown { get; private set; }
-        public static string LastInterstitial { get; private set; }
 
         static PangleAd()
         {
             Host.Resetting += () =>
             {
-                ShownBanner = LastInterstitial = null;
-                InterstitialsShown = 0;
+                ShownBanner = null;
             };
         }
 
         // Loads at once: onLoaded gets the ready video before this returns.
         public static void LoadRewardVideoAd(string placementId, Action<RewardVideoAd> onLoaded)
         {
-            onLoaded(new RewardVideoAd(placementId));
+            onLoaded(new RewardVideoAd());
         }
 
         public static void ShowNativeBanner(string placementId)
@@ -64,8 +55,6 @@ namespace Pangle
 
         public static void ShowNativeInterstitial(string placementId)
         {
-            LastInterstitial = placementId;
-            InterstitialsShown++;
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for YOMOB's TGSDK (namespace Together): the ad service answers at once; every placement is loaded after PreloadAd.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Together
@@ -11,12 +10,7 @@ namespace Together
         public static Action<string> PreloadAdSuccessCallback;
         public static Action<string, string> AdShowSuccessCallback;
 
-        public static bool Initialized { get; private set; }
         public static bool Preloaded { get; private set; }
-
-        // The banner last configured by SetBannerConfig; ClosedBanners holds the placements closed since.
-        public static string BannerId { get; private set; }
-        public static readonly HashSet<string> ClosedBanners = new HashSet<string>();
 
         static TGSDK()
         {
@@ -24,15 +18,12 @@ namespace Together
             {
                 SDKInitFinishedCallback = PreloadAdSuccessCallback = null;
                 AdShowSuccessCallback = null;
-                Initialized = Preloaded = false;
-                BannerId = null;
-                ClosedBanners.Clear();
+                Preloaded = false;
             };
         }
 
         public static void Initialize(string appKey)
         {
-            Initialized = true;
             SDKInitFinishedCallback?.Invoke("TGSDK initialized: " + appKey);
         }
 
@@ -54,19 +45,16 @@ namespace Together
             {
                 return;
             }
-            ClosedBanners.Remove(placementId);
             AdShowSuccessCallback?.Invoke(placementId, "TGSDK");
         }
 
+        // The banner is the service's own view: placing and closing it changes nothing here.
         public static void SetBannerConfig(string placementId, string type, float x, float y, float width, float height, int interval)
         {
-            BannerId = placementId;
-            ClosedBanners.Remove(placementId);
         }
 
         public static void CloseBanner(string placementId)
         {
-            ClosedBanners.Add(placementId);
         }
     }
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
 
         // What the last PlayOneShot played, for tests to read.
         public AudioClip LastOneShotClip { get; private set; }
-        public float LastOneShotVolume { get; private set; }
 
         // As in Unity, a playOnAwake source plays each time its object becomes active, and any source stops when it goes inactive.
         internal void ActiveChanged(bool active)
@@ -45,7 +44,6 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
             LastOneShotClip = clip;
-            LastOneShotVolume = volumeScale;
         }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public static readonly float FrameTime = 1f / 30f;
         public static event Action Resetting;
-        public static float HorizontalAxis;
         internal static int exceptions;
         public static int ExceptionCount => exceptions;
 
@@ -38,13 +37,10 @@ namespace UnityEngine
             Time.Reset();
             Input.mousePosition = Vector3.zero;
             Input.acceleration = Vector3.zero;
-            HorizontalAxis = 0;
             Application.targetFrameRate = -1;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             RenderSettings.skybox = null;
             RenderSettings.fogColor = Color.gray;
-            Graphics.LastBlitMaterial = null;
-            Handheld.VibrateCount = 0;
             Android.Permission.granted.Clear();
             UI.Graphic.defaultGraphicMaterial = new Material((Shader)null) { name = "Default UI Material" };
             Random.InitState(1);

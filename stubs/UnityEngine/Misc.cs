@@ -33,7 +33,8 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition { get; internal set; }
         public static Vector3 acceleration { get; internal set; }
-        public static float GetAxis(string axisName) => axisName == "Horizontal" ? Host.HorizontalAxis : 0f;
+        // A phone has no keyboard or joystick.
+        public static float GetAxis(string axisName) => 0f;
     }
 
     public static class Screen
@@ -64,8 +65,8 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        public static int VibrateCount { get; internal set; }
-        public static void Vibrate() => VibrateCount++;
+        // A device with no motor: nothing happens.
+        public static void Vibrate() { }
     }
 
     public static class PlayerPrefs

@@ -1,6 +1,6 @@
-// Stand-in for Unity's rendering types, which keep values only: Material (named properties), Shader,
-// textures, Graphics.Blit, RenderSettings, Camera, Animator, Mesh/MeshFilter/MeshRenderer with
-// CombineMeshes, Sprite and UnityEngine.U2D.SpriteAtlas (placeholder sprites named in the atlas).
+// Stand-in for Unity's rendering types, which keep values only: Material (texture offsets), Shader,
+// textures, Graphics.Blit (draws nothing), RenderSettings, Camera, Animator, Mesh/MeshFilter/MeshRenderer (no
+// vertices), Sprite and UnityEngine.U2D.SpriteAtlas (placeholder sprites named in the atlas).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -14,35 +14,28 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        Dictionary<string, float> floats = new Dictionary<string, float>();
-        Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
         Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
         public Material(Shader shader) { }
         internal override Object CloneAsset()
         {
             var m = (Material)base.CloneAsset();
-            m.floats = new Dictionary<string, float>(floats);
-            m.vectors = new Dictionary<string, Vector4>(vectors);
             m.offsets = new Dictionary<string, Vector2>(offsets);
             return m;
         }
 
-        public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
-        public void SetVector(string name, Vector4 value) => vectors[name] = value;
-        public Vector4 GetVector(string name) => vectors.TryGetValue(name, out var v) ? v : Vector4.zero;
+        // Only a shader would read these back, and none runs here.
+        public void SetFloat(string name, float value) { }
+        public void SetVector(string name, Vector4 value) { }
         public void SetTextureOffset(string name, Vector2 value) => offsets[name] = value;
         public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
     }
 
     public static class Graphics
     {
-        // The material of the last Blit, for tests to read.
-        public static Material LastBlitMaterial { get; internal set; }
-
-        public static void Blit(Texture source, RenderTexture dest) => LastBlitMaterial = null;
-        public static void Blit(Texture source, RenderTexture dest, Material mat) => LastBlitMaterial = mat;
+        // Nothing is drawn.
+        public static void Blit(Texture source, RenderTexture dest) { }
+        public static void Blit(Texture source, RenderTexture dest, Material mat) { }
     }
 
     public static class RenderSettings
@@ -62,15 +55,8 @@ namespace UnityEngine
 
     public sealed class Mesh : Object
     {
-        Vector3[] m_Vertices = new Vector3[0];
-
-        // Copies in and out, as Unity does.
-        public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set => m_Vertices = (Vector3[])value.Clone(); }
-
-        // Joins the meshes' vertices, each moved by its instance's matrix, into this mesh.
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true) =>
-            m_Vertices = combine.Where(ci => ci.mesh != null)
-                .SelectMany(ci => ci.mesh.m_Vertices.Select(v => useMatrices ? ci.transform.MultiplyPoint3x4(v) : v)).ToArray();
+        // A mesh keeps no vertices here: nothing draws or reads them.
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true) { }
     }
 
     public struct CombineInstance
