@@ -30,12 +30,12 @@ namespace UnityEngine
         public AudioClip LastOneShotClip { get; private set; }
 
         // As in Unity, a playOnAwake source plays each time its object becomes active, and any source stops when it goes inactive.
-        internal void ActiveChanged(bool active)
+        internal override void EngineActiveChanged(bool active)
         {
             if (!active) Stop();
             else if (playOnAwake && clip != null) Play();
         }
-        internal override void EngineAwake() => ActiveChanged(true);
+        internal override void EngineAwake() => EngineActiveChanged(true);
 
         public void Play() { isPlaying = clip != null; paused = false; }
         public void Stop() { isPlaying = false; paused = false; }

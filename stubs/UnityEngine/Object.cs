@@ -83,7 +83,7 @@ namespace UnityEngine
             bool was = live;
             activeField = value;
             if (value && live) EngineLoop.AwakeTree(this);
-            if (was != live) foreach (var a in GetComponentsInChildren<AudioSource>(was)) a.ActiveChanged(live);
+            if (was != live) foreach (var c in GetComponentsInChildren<Component>(was)) c.EngineActiveChanged(live);
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -154,6 +154,8 @@ namespace UnityEngine
 
         // Engine-side part of Awake (e.g. AudioSource.playOnAwake); the script's own Awake is a message.
         internal virtual void EngineAwake() { }
+        // Engine-side part of the object becoming active or inactive in the hierarchy (e.g. a source plays or stops).
+        internal virtual void EngineActiveChanged(bool active) { }
     }
 
     public class Behaviour : Component
