@@ -210,17 +210,9 @@ public class AdsTest : GameInst<AdsTest> {
     }
 
     /// <summary>
-    /// Grants every reward kind at once without showing an ad; StartContinueSuccess runs twice.
+    /// Shows the reward placement's video; nothing is granted here.
     /// </summary>
     public void ShowRewardedAd() {
-        StartContinueSuccess();
-        StartContinueSuccess();
-        doubleReward();
-        tripleReward();
-        WatchTestDriveSuccese();
-        LotterySuccess();
-        RefreshSuccess();
-        AllLIfeSuccess();
         if (UserCofig.GetInst().curADType == ADTYPE.VNGLE)
         {
            
@@ -228,7 +220,10 @@ public class AdsTest : GameInst<AdsTest> {
         }
         else if (UserCofig.GetInst().curADType == ADTYPE.YOMOB)
         {
-
+            if (TGSDK.CouldShowAd("YOUR_REWARD_PLACEMENT_ID"))
+            {
+                TGSDK.ShowAd("YOUR_REWARD_PLACEMENT_ID");
+            }
         }
         else if (UserCofig.GetInst().curADType == ADTYPE.ANYSDK_YOMOB)
         {

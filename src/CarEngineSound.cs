@@ -95,7 +95,7 @@ public class CarEngineSound : MonoBehaviour
         m_PlayOneShot = SetUpEngineAudioSource(null); // Set up the sound for all action
 
         // Only FourChannel creates the low, decel, drift, grind and accel sources; with Simple
-        // they stay null, which is why the pause and stop methods null-check each one.
+        // they stay null, which is why the methods that touch them null-check each one.
         if (engineSoundStyle == EngineAudioOptions.FourChannel)
         {
             m_LowAccel = SetUpEngineAudioSource(lowAccelClip);
@@ -120,7 +120,11 @@ public class CarEngineSound : MonoBehaviour
         // overrides SetVolum's low-accel level of 0.5 * volum with 0.
         SetVolum();
 
-        if (volum <= 0)
+        if (m_LowDecel == null)
+        {
+            m_HighAccel.pitch = 0;
+        }
+        else if (volum <= 0)
         {
             m_LowDecel.volume=0;
             m_LowAccel.volume=0;
@@ -253,16 +257,22 @@ public class CarEngineSound : MonoBehaviour
                     case EngineState.None:
                         // Mathf.Lerp clamps t to 0..1, so this is an eased approach. At 60 fps, t
                         // is about 0.033, and pitch closes about 3.3% of the gap to 0 each frame.
-                        m_Accel.pitch = Mathf.Lerp(m_Accel.pitch, 0, Time.deltaTime * 2);
+                        if (m_Accel != null)
+                        {
+                            m_Accel.pitch = Mathf.Lerp(m_Accel.pitch, 0, Time.deltaTime * 2);
+                        }
                         m_Skid.volume = 0;
 
                         break;
 
                     case EngineState.jiasu:
-                        m_Accel.pitch = Mathf.Lerp(m_Accel.pitch, 1, Time.deltaTime * 0.05f);
-                        // The clamp makes pitch jump straight to 0.2 on entering from 0. The 0.05
-                        // rate then rises very slowly: about 0.08% of the gap per frame at 60 fps.
-                        m_Accel.pitch = Mathf.Clamp(m_Accel.pitch, 0.2f, 1);
+                        if (m_Accel != null)
+                        {
+                            m_Accel.pitch = Mathf.Lerp(m_Accel.pitch, 1, Time.deltaTime * 0.05f);
+                            // The clamp makes pitch jump straight to 0.2 on entering from 0. The 0.05
+                            // rate then rises very slowly: about 0.08% of the gap per frame at 60 fps.
+                            m_Accel.pitch = Mathf.Clamp(m_Accel.pitch, 0.2f, 1);
+                        }
                         m_Skid.volume = 0;
                         break;
 
@@ -289,7 +299,10 @@ public class CarEngineSound : MonoBehaviour
                         break;
 
                     case EngineState.jiansu:
-                        m_Accel.pitch = Mathf.Lerp(m_Accel.pitch, 0, Time.deltaTime * 2);
+                        if (m_Accel != null)
+                        {
+                            m_Accel.pitch = Mathf.Lerp(m_Accel.pitch, 0, Time.deltaTime * 2);
+                        }
                         // Skid plays at full volume, not scaled by volum, and only while the car
                         // is moving forward.
                         if (curvyMyCar.curSpeed > 0)
@@ -394,7 +407,11 @@ public class CarEngineSound : MonoBehaviour
         // The saved volume defaults to 1 when the key is absent. Both volum and sound take it, as
         // do the pause backups below.
         volum = sound = PlayerPrefs.GetFloat(UserInfo.SOUND, 1);
-        if (volum > 0)
+        if (m_LowDecel == null)
+        {
+            m_HighAccel.pitch = 0;
+        }
+        else if (volum > 0)
         {
             m_LowDecel.volume = 1 * volum;
             m_LowAccel.volume = 0.5f * volum;
@@ -515,7 +532,7 @@ public class CarEngineSound : MonoBehaviour
         {
             m_Accel.pitch = 0;
         }
-        if (m_Accel != null)
+        if (m_Skid != null)
         {
             m_Skid.volume = 0;
         }

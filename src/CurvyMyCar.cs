@@ -145,8 +145,8 @@ public class CurvyMyCar : GameInst<CurvyMyCar>
                     dis += Time.deltaTime;
                 }
                 // Snaps to the spline only when grounded, within 2 units of it, and not pitching
-                // upward; otherwise physics takes over.
-                if (isGround && Vector3.Distance(transform.position, pos) < 2f && qua_old.eulerAngles.x >= qua.eulerAngles.x)
+                // nose down (both pitches wrapped to -180..180); otherwise physics takes over.
+                if (isGround && Vector3.Distance(transform.position, pos) < 2f && EulerangleToFloat(qua_old.eulerAngles.x) >= EulerangleToFloat(qua.eulerAngles.x))
                 {
                     transform.position = pos;
                     transform.rotation = qua;
@@ -239,9 +239,8 @@ public class CurvyMyCar : GameInst<CurvyMyCar>
 
     private void OnTriggerEnter(Collider other)
     {
-        // The return happens only when there is no UI manager and play has stopped; if either is
-        // present, processing continues.
-        if (MainUIManager.Inst == null && UserInfo.Inst.curGameState != UserInfo.GameState.Gaming)
+        // Without a UI manager, or once play has stopped, the trigger is ignored.
+        if (MainUIManager.Inst == null || UserInfo.Inst.curGameState != UserInfo.GameState.Gaming)
         {
             return;
         }

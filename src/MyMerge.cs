@@ -24,7 +24,7 @@ public class MyMerge : MonoBehaviour
 		for (int i = 0; i < componentsInChildren.Length; i++)
 		{
 			CombineInstance item = default(CombineInstance);
-			item.mesh = componentsInChildren[i].mesh;
+			item.mesh = componentsInChildren[i].sharedMesh;
 			item.transform = componentsInChildren[i].transform.localToWorldMatrix;
 			// Children without a MeshRenderer or material are not handled here.
 			Material sharedMaterial = componentsInChildren[i].GetComponent<MeshRenderer>().sharedMaterial;

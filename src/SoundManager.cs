@@ -110,15 +110,15 @@ public class SoundManager : GameInst<SoundManager>
     }
 
     /// <summary>
-    /// Only trainTip sets a clip. The other cases replay whatever is in the shared ac field, which
-    /// may be the last sound effect.
+    /// Only trainTip sets a clip; the other cases play no clip.
     /// </summary>
     public void PlayGroundMusic(GroundAudioClips groundClip)
     {
+        groundClips = null;
         switch (groundClip)
         {
             case GroundAudioClips.trainTip:
-                ac = trainTip;
+                groundClips = trainTip;
                 break;
             case GroundAudioClips.zhujiemian:
                 break;
@@ -132,14 +132,10 @@ public class SoundManager : GameInst<SoundManager>
             case GroundAudioClips.lose:
                 break;
         }
-        backGroundAudioSource.clip = ac;
+        backGroundAudioSource.clip = groundClips;
         backGroundAudioSource.Play();
     }
 
-    /// <summary>
-    /// This field is shared by PlaySound and PlayGroundMusic, so each call overwrites the other's
-    /// last clip.
-    /// </summary>
     private AudioClip ac;
     private AudioClip SetAudioClip(AudioClips audioclip)
     {
@@ -189,6 +185,12 @@ public class SoundManager : GameInst<SoundManager>
             case AudioClips.defeat:
                 acName = "defeat";
                 break;
+            case AudioClips.train:
+                ac = train;
+                break;
+            case AudioClips.trainTip:
+                ac = trainTip;
+                break;
             case AudioClips.flyDown:
                 ac = flyDown;
                 break;
@@ -209,16 +211,17 @@ public class SoundManager : GameInst<SoundManager>
                 break;
         }
         // Inspector clips take priority; otherwise startGame uses startSound, and named clips are
-        // loaded from Resources/Sound and copied on every call.
+        // loaded from Resources/Sound and copied once, on their first call.
         if (ac == null)
         {
             if (audioclip == AudioClips.startGame)
             {
                 ac = startSound;
             }
-            else if (acName != "")
+            else if (acName != "" && !Id2Clip.TryGetValue(acName, out ac))
             {
                 ac = Instantiate(Resources.Load("Sound/" + acName)) as AudioClip;
+                Id2Clip[acName] = ac;
             }
         }
 

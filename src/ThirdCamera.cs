@@ -27,12 +27,12 @@ public class ThirdCamera : GameInst<ThirdCamera>
         // with the car but is not rotated by it.
         disPos = transform.position - car.position;
         disEularAngle = car.eulerAngles;
-        // Headings between 160 and 200 snap to exactly 180. Headings from 0 up to 20 snap to 0.
+        // Headings between 160 and 200 snap to exactly 180. Headings within 20 of 0 snap to 0.
         if (disEularAngle.y > 160 && disEularAngle.y < 200)
         {
             disEularAngle = new Vector3(disEularAngle.x, 180, disEularAngle.z);
         }
-        else if (disEularAngle.y > -20 && disEularAngle.y < 20)
+        else if (UserInfo.EulerangleToFloat(disEularAngle.y) > -20 && UserInfo.EulerangleToFloat(disEularAngle.y) < 20)
         {
             disEularAngle = new Vector3(disEularAngle.x, 0, disEularAngle.z);
         }
@@ -50,7 +50,7 @@ public class ThirdCamera : GameInst<ThirdCamera>
         {
             disEularAngle = new Vector3(disEularAngle.x, 180, disEularAngle.z);
         }
-        else if (disEularAngle.y > -20 && disEularAngle.y < 20)
+        else if (UserInfo.EulerangleToFloat(disEularAngle.y) > -20 && UserInfo.EulerangleToFloat(disEularAngle.y) < 20)
         {
             disEularAngle = new Vector3(disEularAngle.x, 0, disEularAngle.z);
         }

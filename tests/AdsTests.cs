@@ -52,6 +52,10 @@ public class AdsTests : GameTest
         Host.Run(0.5f);
         Assert.True(Ads.isShowStartContinueAD() && Ads.isShowGameContinueAD() && Ads.isShowRewardAD() && Ads.IsDoubleAD() && Ads.IsTripleAD());
         Record();
+        Ads.ShowRewardedAd();
+        Assert.Equal(new[] { "YOUR_REWARD_PLACEMENT_ID" }, shown);
+        Assert.True(Coins == "0" && AdCount == 0); // the video alone grants nothing
+        shown.Clear();
         Win();
         Do("tap W_GameSuccess/DoubleButton");
         Assert.Equal(new[] { "YOUR_DOUBLE_PLACEMENT_ID" }, shown);

@@ -135,6 +135,10 @@ public class GarageTests : GameTest
         Do("tap W_CarShop/makeCar/LessButton", "tap W_CarShop/makeCar/LessButton", "tap W_CarShop/makeCar/LessButton");
         Assert.Equal(1, Shop.makeCount);
         Assert.Equal("50", Shop.NeedCoinText.text);
+        Do("type W_CarShop/makeCar/CountInputField 2");
+        Assert.Equal(2, Shop.makeCount);
+        Do("type W_CarShop/makeCar/CountInputField abc", "type W_CarShop/makeCar/CountInputField ");
+        Assert.Equal(("0", 0), (Shop.CountInputField.text, Shop.makeCount));
         Do("type W_CarShop/makeCar/CountInputField 9");
         Assert.Equal("3", Shop.CountInputField.text);
         Assert.Equal(3, Shop.makeCount);

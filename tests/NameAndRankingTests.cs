@@ -103,6 +103,8 @@ public class NameAndRankingTests : GameTest
         Do("type W_SetName/NamenInputField Tom", "wait 0.2");
         Assert.Equal("服务器连接失败", Error);
         Assert.Equal("", DataInst<UserInfo>.Inst.BmobObjectID);
+        // The failed save puts the names back.
+        Assert.Equal(("我", "我", ""), (DataInst<UserInfo>.Inst.UserName, Panel<W_CarShop>().NameText.text, Panel<W_SetName>().NamenInputField.text));
 
         // So the next name creates a row, and the one after renames that same row.
         Do("type W_SetName/NamenInputField Tim", "wait 0.2");
@@ -160,13 +162,18 @@ public class NameAndRankingTests : GameTest
     }
 
     [Fact]
-    public void ALeaderboardQueryThatFailsClosesTheShop()
+    public void ALeaderboardQueryThatFailsKeepsTheShopAndAsksAgainNextTime()
     {
         SavedGame();
         Launch();
         Application.internetReachability = NetworkReachability.NotReachable;
         Do("tap W_CarShop/RankingWindowButton", "wait 0.2");
-        Assert.Null(Panel<W_CarShop>());
+        Assert.True(Panel<W_CarShop>().gameObject.activeSelf);
+        Assert.Empty(RankingRows());
+        Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+        AddRows(("Ann", 7));
+        Do("tap W_CarShop/garageWindowButton", "tap W_CarShop/RankingWindowButton", "wait 0.2");
+        Assert.Equal(new[] { "1. Ann 7" }, RankingRows());
         Assert.Equal(0, Host.ExceptionCount);
     }
 }

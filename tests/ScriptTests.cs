@@ -70,7 +70,7 @@ public class ScriptTests : GameTest
 
         // What each AudioClips value plays, in enum order: a scene clip, a Sound/ resource, or nothing.
         var expected = ("button UI_SquarePanel_slide_off sfx_hit_beam_concrete shengli 6528 sfx_passby_oncoming_car_01 "
-            + "sfx_countdown_3 3 go sfx_countdown_go startSound sfx_hit_metal_sign danqiStart danqiEnd - victory defeat - - "
+            + "sfx_countdown_3 3 go sfx_countdown_go startSound sfx_hit_metal_sign danqiStart danqiEnd - victory defeat train trainTip "
             + "flyDown broke fapai fanpai haveCar xipai -").Split(' ');
         var values = Enum.GetValues<AudioClips>();
         for (int i = 0; i < values.Length; i++)
@@ -85,18 +85,28 @@ public class ScriptTests : GameTest
             Assert.True(danqi.isPlaying);
         }
         Assert.False(danqi.isPlaying); // danqiEnd stopped the loop
+        // A resource's clip is loaded once.
+        sound.PlaySound(AudioClips.score);
+        var score = fx.LastOneShotClip;
+        sound.PlaySound(AudioClips.score);
+        Assert.Same(score, fx.LastOneShotClip);
 
-        // The music shares the last effect's clip unless it is the train warning.
-        sound.PlaySound(AudioClips.victory);
-        sound.PlayGroundMusic(GroundAudioClips.win);
-        Assert.Equal("victory(Clone)", music.clip.name);
+        // Only the train warning has music; the others never take an earlier clip.
         sound.PlayGroundMusic(GroundAudioClips.trainTip);
         Assert.True(music.isPlaying && music.clip == sound.trainTip);
+        sound.PlaySound(AudioClips.victory);
+        sound.PlayGroundMusic(GroundAudioClips.win);
+        Assert.Null(music.clip);
 
         sound.PlayTimeSound();
         Assert.True(fx.isPlaying && fx.loop && fx.clip == sound.daojishi);
         sound.StopTimeSound();
         Assert.Null(fx.clip);
+
+        // An engine in the Simple style has no low, decel or accel channels.
+        var engine = Wake<CarEngineSound>("Engine", e => e.engineSoundStyle = CarEngineSound.EngineAudioOptions.Simple);
+        Host.Frame();
+        Assert.Equal(3, engine.GetComponents<AudioSource>().Length);
 
         PlayerPrefs.SetFloat(UserInfo.SOUND, 0f);
         PlayerPrefs.SetFloat(UserInfo.MUSIC, 0.5f);
@@ -150,8 +160,9 @@ public class ScriptTests : GameTest
     {
         LaunchSaved();
         var line = new GameObject("ProtoLine").AddComponent<CurvySpline>();
-        foreach (var d in new[] { 0, 50, 100 })
-            Wake<CurvySplineSegment>("cp", null, new Vector3(500, 0, d)).transform.SetParent(line.transform);
+        // Level, then a slight climb from z 50.
+        foreach (var (d, y) in new[] { (0, 0f), (50, 0f), (100, 0.5f) })
+            Wake<CurvySplineSegment>("cp", null, new Vector3(500, y, d)).transform.SetParent(line.transform);
         Box(11, 50, new Vector3(10, 1, 120), false);
         Box(10, 100, new Vector3(10, 4, 2), true);
         var car = Wake<CurvyMyCar>("ProtoCar", c => { c.spline = line; c.gameObject.AddComponent<BoxCollider>(); }, new Vector3(500, 0, 0));
@@ -178,18 +189,40 @@ public class ScriptTests : GameTest
         Assert.Equal(z, car.transform.position.z);
 
         ui.EnterYoumen();
-        Host.Run(3);
+        for (int i = 0; i < 90; i++, Host.Frame())
+            Assert.True(car.GetComponent<Rigidbody>().isKinematic); // never unsnapped onto the climb
         var next = MainUIManager.missionObj;
         Assert.Equal("2(Clone)", next.name);
         Assert.Same(next.transform.Find("Car_line").GetComponent<CurvySpline>(), car.spline);
         Assert.True(car.transform.position == car.spline.Interpolate(0) && car.curSpeed == 0 && car.m_input == 0);
         Assert.Equal(UserInfo.GameState.GameEnd, DataInst<UserInfo>.Inst.curGameState);
         Assert.Contains("W_GameSuccess: 恭喜过关", Screen);
+        // A goal touched after the end changes nothing.
+        car.transform.position = new Vector3(500, 0, 100);
+        Host.Frame();
+        Assert.Same(next, MainUIManager.missionObj);
 
         ui.Restart();
         Host.Run(0.5f);
         Assert.True(car == null && line == null);
         Assert.NotNull(Panel<W_CarShop>());
+        Assert.Equal(0, Host.ExceptionCount);
+    }
+
+    [Fact]
+    public void WithoutTheUIManagerBothCarsDriveAndIgnoreTheGoal()
+    {
+        var line = new GameObject("Line").AddComponent<CurvySpline>();
+        foreach (var d in new[] { 0, 100 })
+            Wake<CurvySplineSegment>("cp", null, new Vector3(500, 0, d)).transform.SetParent(line.transform);
+        Box(11, 50, new Vector3(10, 1, 120), false);
+        Box(10, 30, new Vector3(10, 4, 2), true);
+        DataInst<UserInfo>.Inst.curGameState = UserInfo.GameState.Gaming;
+        var car = Wake<NORNETIA.CurvyMyCarTranslate>("Car", c => { c.spline = line; c.m_input = 1; });
+        var proto = Wake<CurvyMyCar>("ProtoCar", c => { c.spline = line; c.m_input = 1; c.gameObject.AddComponent<BoxCollider>(); });
+        Host.Run(2);
+        Assert.True(car.transform.position.z > 30 && proto.transform.position.z > 30);
+        Assert.Equal(UserInfo.GameState.Gaming, DataInst<UserInfo>.Inst.curGameState);
         Assert.Equal(0, Host.ExceptionCount);
     }
 

@@ -198,7 +198,7 @@ namespace NORNETIA
                     isFlyStart = true;
                     isFly = true;
                     gravy = 0;
-                    upSpeed = curSpeed* Mathf.Cos(lastDet.x)*20;
+                    upSpeed = curSpeed* Mathf.Cos(lastDet.eulerAngles.x * Mathf.Deg2Rad)*20;
                     Debug.LogError(Mathf.Cos(lastDet.x) + "---" + lastDet.x+ "---" + upSpeed+"---"+ curSpeed);
                     gravy -= upSpeed;
                 }
@@ -272,9 +272,12 @@ namespace NORNETIA
             {
                 DataInst<UserInfo>.Inst.SetGameState(UserInfo.GameState.GameEnd);
             }
-            luntaiR.Rotate(Vector3.right * Time.deltaTime * curSpeed * 1000, Space.Self);
-            luntaiL.Rotate(Vector3.right * Time.deltaTime * curSpeed * 1000, Space.Self); 
-            houLuntai.Rotate(Vector3.right * Time.deltaTime * curSpeed * 1000, Space.Self);
+            if (luntaiR != null)
+            {
+                luntaiR.Rotate(Vector3.right * Time.deltaTime * curSpeed * 1000, Space.Self);
+                luntaiL.Rotate(Vector3.right * Time.deltaTime * curSpeed * 1000, Space.Self); 
+                houLuntai.Rotate(Vector3.right * Time.deltaTime * curSpeed * 1000, Space.Self);
+            }
         } 
 
         float TestDot(Vector3 a, Vector3 b)

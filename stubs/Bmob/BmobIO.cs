@@ -60,8 +60,11 @@ namespace cn.bmob.io
 
     public class BmobTable
     {
+        public string objectId;
+
         public virtual void readFields(BmobInput input)
         {
+            objectId = input.getString("objectId");
         }
 
         // The system columns (objectId, createdAt, updatedAt) are kept by the store, not written.

@@ -97,8 +97,6 @@ public class W_CarShop : UIPanel
                     if ( exception != null )
                     {
                         print ( "查询失败, 失败原因为： " + exception . Message ) ;
-                        // On a failed query the whole panel object is destroyed.
-                        Destroy ( gameObject ) ;
                         return ;
                     }
                     int rebackint = 0 ;
@@ -530,20 +528,23 @@ public class W_CarShop : UIPanel
     }
     private void SetCountInputFieldChanged ( string ChangeVaule )
     {
-        if ( int.Parse ( ChangeVaule ) <= 0 )
+        // An empty or non-numeric entry counts as 0.
+        int.TryParse ( ChangeVaule , out int count ) ;
+        if ( count <= 0 )
         {
             CountInputField . text = "0" ;
             makeCount = 0 ;
         }
         else
         {
-            // Only the upper bound is enforced; values between 1 and maxMakeCount do not update
-            // makeCount, so typing leaves makeCount at its previous value. int.Parse throws on an
-            // empty or non-numeric entry.
-            if ( int.Parse ( ChangeVaule ) >= maxMakeCount )
+            if ( count >= maxMakeCount )
             {
                 CountInputField . text = maxMakeCount.ToString () ;
                 makeCount = maxMakeCount;
+            }
+            else
+            {
+                makeCount = count ;
             }
         }
     }

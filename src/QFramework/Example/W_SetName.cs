@@ -117,7 +117,7 @@ namespace QFramework.Example
 								foreach (GameScore j in  resp.results) {
 									MonoBehaviour.print("获取的对象为： " + j.playerName);
 									//包含有相同的用户名
-									if(j.playerName==s){
+									if(j.playerName==s && j.objectId!=DataInst<UserInfo>.Inst.BmobObjectID){
 										// The reply arrives asynchronously, so the dialog may
 										// already be closed; UI is only touched if it is still
 										// open.
@@ -138,6 +138,8 @@ namespace QFramework.Example
 
 
 
+								// A failed save below puts back these names, switched right after the send.
+								string oldName=lastName, oldUserName=DataInst<UserInfo>.Inst.UserName;
 								// No stored object id means no cloud record yet: create one with
 								// zeroed stats; otherwise update only the name.
 								if(string.IsNullOrEmpty(DataInst<UserInfo>.Inst.BmobObjectID)){
@@ -153,7 +155,12 @@ namespace QFramework.Example
 											MonoBehaviour.print("保存失败, 失败原因为： " + createexception.Message);
 											ErrorText.gameObject.SetActive(true);
 											ErrorText.text ="服务器连接失败";
-											NamenInputField.text=lastName;
+											NamenInputField.text=lastName=oldName;
+											DataInst<UserInfo>.Inst.UserName=oldUserName;
+											if (UIMgr.GetPanel("Resources/UI/W_CarShop") != null)
+											{
+												UIMgr.GetPanel("Resources/UI/W_CarShop").GetComponent<W_CarShop>().NameText.text=oldUserName;
+											}
 										} else {
 											MonoBehaviour.print("保存成功, @" + createresp.createdAt);
 											//获取objectId,便于修改
@@ -172,7 +179,12 @@ namespace QFramework.Example
 										if (upexception != null) {
 											ErrorText.gameObject.SetActive(true);
 											ErrorText.text="服务器连接失败";
-											NamenInputField.text=lastName;
+											NamenInputField.text=lastName=oldName;
+											DataInst<UserInfo>.Inst.UserName=oldUserName;
+											if (UIMgr.GetPanel("Resources/UI/W_CarShop") != null)
+											{
+												UIMgr.GetPanel("Resources/UI/W_CarShop").GetComponent<W_CarShop>().NameText.text=oldUserName;
+											}
 											MonoBehaviour.print("查询失败, 失败原因为： " + upexception.Message);
    						
 	   				// object not found for 的错误，说明是被删除了
@@ -187,8 +199,7 @@ namespace QFramework.Example
 								}
 
 									// Runs right after the create or update is sent, without
-									// waiting for its reply, so the local name changes even if the
-									// save later fails.
+									// waiting for its reply; a failed save puts the old names back.
 									if (UIMgr.GetPanel("Resources/UI/W_SetName") != null)
 									{
 										UserInfo playerInfo =DataInst<UserInfo>.Inst;
