@@ -32,7 +32,7 @@ public class ThirdCamera : GameInst<ThirdCamera>
         {
             disEularAngle = new Vector3(disEularAngle.x, 180, disEularAngle.z);
         }
-        else if (UserInfo.EulerangleToFloat(disEularAngle.y) > -20 && UserInfo.EulerangleToFloat(disEularAngle.y) < 20)
+        else if (Mathf.Abs(UserInfo.EulerangleToFloat(disEularAngle.y)) < 20)
         {
             disEularAngle = new Vector3(disEularAngle.x, 0, disEularAngle.z);
         }
@@ -50,7 +50,7 @@ public class ThirdCamera : GameInst<ThirdCamera>
         {
             disEularAngle = new Vector3(disEularAngle.x, 180, disEularAngle.z);
         }
-        else if (UserInfo.EulerangleToFloat(disEularAngle.y) > -20 && UserInfo.EulerangleToFloat(disEularAngle.y) < 20)
+        else if (Mathf.Abs(UserInfo.EulerangleToFloat(disEularAngle.y)) < 20)
         {
             disEularAngle = new Vector3(disEularAngle.x, 0, disEularAngle.z);
         }

@@ -140,6 +140,14 @@ namespace QFramework.Example
 
 								// A failed save below puts back these names, switched right after the send.
 								string oldName=lastName, oldUserName=DataInst<UserInfo>.Inst.UserName;
+								Action restoreNames=()=>{
+									NamenInputField.text=lastName=oldName;
+									DataInst<UserInfo>.Inst.UserName=oldUserName;
+									if (UIMgr.GetPanel("Resources/UI/W_CarShop") != null)
+									{
+										UIMgr.GetPanel("Resources/UI/W_CarShop").GetComponent<W_CarShop>().NameText.text=oldUserName;
+									}
+								};
 								// No stored object id means no cloud record yet: create one with
 								// zeroed stats; otherwise update only the name.
 								if(string.IsNullOrEmpty(DataInst<UserInfo>.Inst.BmobObjectID)){
@@ -155,12 +163,7 @@ namespace QFramework.Example
 											MonoBehaviour.print("保存失败, 失败原因为： " + createexception.Message);
 											ErrorText.gameObject.SetActive(true);
 											ErrorText.text ="服务器连接失败";
-											NamenInputField.text=lastName=oldName;
-											DataInst<UserInfo>.Inst.UserName=oldUserName;
-											if (UIMgr.GetPanel("Resources/UI/W_CarShop") != null)
-											{
-												UIMgr.GetPanel("Resources/UI/W_CarShop").GetComponent<W_CarShop>().NameText.text=oldUserName;
-											}
+											restoreNames();
 										} else {
 											MonoBehaviour.print("保存成功, @" + createresp.createdAt);
 											//获取objectId,便于修改
@@ -179,12 +182,7 @@ namespace QFramework.Example
 										if (upexception != null) {
 											ErrorText.gameObject.SetActive(true);
 											ErrorText.text="服务器连接失败";
-											NamenInputField.text=lastName=oldName;
-											DataInst<UserInfo>.Inst.UserName=oldUserName;
-											if (UIMgr.GetPanel("Resources/UI/W_CarShop") != null)
-											{
-												UIMgr.GetPanel("Resources/UI/W_CarShop").GetComponent<W_CarShop>().NameText.text=oldUserName;
-											}
+											restoreNames();
 											MonoBehaviour.print("查询失败, 失败原因为： " + upexception.Message);
    						
 	   				// object not found for 的错误，说明是被删除了
